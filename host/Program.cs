@@ -1,0 +1,28 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+namespace Host
+{
+    /// <summary>
+    /// Starts the game as the engine would: sets the save folder, loads the first scene, then runs
+    /// the typed commands from standard input, one a line, and quits at the end of the input.
+    /// </summary>
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            Application.persistentDataPath = Path.GetFullPath(args.Length > 0 ? args[0] : "save");
+            Scenes.Register();
+            EngineLoop.LoadScene(Scenes.First);
+            EngineLoop.Step();
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                if (!Commands.Run(line)) return 0;
+            }
+            EngineLoop.Quit();
+            return 0;
+        }
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// The legacy settings profile; no setting is kept in it any more.
+/// </summary>
+public class SettingProfileOld
+{
+}
