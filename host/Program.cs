@@ -13,6 +13,7 @@ namespace Host
         public static int Main(string[] args)
         {
             Application.persistentDataPath = Path.GetFullPath(args.Length > 0 ? args[0] : "save");
+            Console.WriteLine("Server stand-in on " + Server.GameServer.Start() + ", the proxy of every request");
             Scenes.Register();
             EngineLoop.LoadScene(Scenes.First);
             EngineLoop.Step();

@@ -1,3 +1,6 @@
+using ALLATRO.Sdk.Services.Authentication;
+using ALLATRO.Sdk.Services.Manager;
+using ALLATRO.Sdk.Services.PlayerData;
 using UnityEngine;
 
 namespace Host
@@ -26,6 +29,18 @@ namespace Host
         private static void BuildSdkTest()
         {
             new GameObject("Main Camera").AddComponent<Camera>();
+            var sdk = new GameObject("G2Sdk");
+            var g2Sdk = sdk.AddComponent<G2Sdk>();
+            g2Sdk.clientKeySandbox = "sandbox-client-key";
+            g2Sdk.clientKeyReal = "real-client-key";
+            sdk.AddComponent<AuthenticationManager>();
+            sdk.AddComponent<PlayerDataManager>();
+            // Both harnesses register the one sign-in listener; AuthenticationTest starts last, so it
+            // keeps it. After a sign-in, `PlayerDataManager.Initialize` starts the cloud save.
+            var playerDataTest = new GameObject("PlayerDataManagerTest").AddComponent<PlayerDataManagerTest>();
+            playerDataTest.providerKey = "1000";
+            playerDataTest.testLevel = 1;
+            new GameObject("AuthenticationTest").AddComponent<AuthenticationTest>();
         }
 
         private static void BuildLobby()

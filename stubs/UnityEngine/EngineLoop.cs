@@ -6,6 +6,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Threading.Tasks;
 
 namespace UnityEngine
 {
@@ -19,6 +20,7 @@ namespace UnityEngine
         private static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         private static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         private static readonly List<Action> mainThread = new List<Action>();
+        private static readonly List<Task> background = new List<Task>();
         private static AsyncOperation pendingLoad;
         private static string pendingScene;
         internal static int building;
@@ -35,6 +37,7 @@ namespace UnityEngine
             objects.Clear();
             destroyQueue.Clear();
             lock (mainThread) mainThread.Clear();
+            lock (background) background.Clear();
             pendingLoad = null;
             activeScene = null;
             Time.Reset();
@@ -131,6 +134,15 @@ namespace UnityEngine
             foreach (var b in Behaviours()) Send(b, "OnApplicationPause", paused);
         }
 
+        /// <summary>
+        /// Background work (a request in flight) that the next frame waits for, up to 30 s of real
+        /// time, so that its answer reaches the main thread on that frame.
+        /// </summary>
+        public static void WaitFor(Task task)
+        {
+            lock (background) background.Add(task);
+        }
+
         /// <summary>Queues work from another thread onto the next frame.</summary>
         public static void RunOnMainThread(Action action)
         {
@@ -139,6 +151,13 @@ namespace UnityEngine
 
         private static void RunMainThread()
         {
+            Task[] running;
+            lock (background)
+            {
+                running = background.ToArray();
+                background.Clear();
+            }
+            Task.WaitAll(running, TimeSpan.FromSeconds(30));
             Action[] due;
             lock (mainThread)
             {

@@ -10,13 +10,30 @@ namespace Game.Tests
     /// <summary>Starts each test on a fresh engine with an empty save folder and the host's scenes.</summary>
     public abstract class TestEngine : IDisposable
     {
+        static TestEngine()
+        {
+            Server.GameServer.Start();
+        }
+
         protected TestEngine()
         {
             EngineLoop.Reset();
-            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+            Application.persistentDataPath = NewSaveFolder();
             Application.platform = RuntimePlatform.Android;
             Application.openedUrls.Clear();
             Host.Scenes.Register();
+        }
+
+        protected static string NewSaveFolder() => Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+
+        /// <summary>Closes the app and starts it again on that save folder (another device when new), in that scene.</summary>
+        protected static void StartDevice(string saveFolder, string scene)
+        {
+            EngineLoop.Quit();
+            EngineLoop.Reset();
+            Application.persistentDataPath = saveFolder;
+            EngineLoop.LoadScene(scene);
+            EngineLoop.Step();
         }
 
         /// <summary>Writes the settings to disk and reads them back, as a restart does.</summary>

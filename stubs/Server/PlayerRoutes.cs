@@ -1,0 +1,46 @@
+// Stand-in for the studio API's cloud save: one snapshot per user and player, in memory.
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json.Nodes;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
+
+namespace Server
+{
+    public static class PlayerRoutes
+    {
+        private static readonly Dictionary<string, string> snapshots = new Dictionary<string, string>();
+
+        public static void Map(WebApplication app)
+        {
+            app.MapGet("/player", (HttpRequest request) =>
+            {
+                long userId = AuthRoutes.UserOf(request);
+                if (userId == 0) return Results.Text("Invalid token", statusCode: 401);
+                lock (snapshots)
+                {
+                    snapshots.TryGetValue(userId + ":" + request.Query["player_id"], out var snapshot);
+                    return Results.Json(new { code = 0, data = snapshot == null ? (JsonNode)"" : JsonNode.Parse(snapshot) });
+                }
+            });
+            app.MapPost("/player", async (HttpRequest request) =>
+            {
+                long userId = AuthRoutes.UserOf(request);
+                if (userId == 0) return Results.Text("Invalid token", statusCode: 401);
+                string body = await new StreamReader(request.Body).ReadToEndAsync();
+                JsonNode snapshot;
+                try
+                {
+                    snapshot = JsonNode.Parse(body);
+                }
+                catch (System.Text.Json.JsonException)
+                {
+                    return AuthRoutes.Fail(6, "The snapshot is not JSON");
+                }
+                if ((long?)snapshot?["user_id"] != userId) return AuthRoutes.Fail(7, "The snapshot belongs to another user");
+                lock (snapshots) snapshots[userId + ":" + (int?)snapshot["player_id"]] = body;
+                return Results.Json(new { code = 0 });
+            });
+        }
+    }
+}
