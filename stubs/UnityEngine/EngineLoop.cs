@@ -57,7 +57,7 @@ namespace UnityEngine
             building++;
             try { builder(); }
             finally { building--; }
-            foreach (var go in objects.Skip(before).ToArray())
+            foreach (var go in objects.Skip(before).Where(o => !o.transform.root.gameObject.isPrefab).ToArray())
                 if (go.transform.parent == null || objects.IndexOf(go.transform.root.gameObject) < before)
                     go.ActivateTree(true);
         }
@@ -167,7 +167,7 @@ namespace UnityEngine
             foreach (var action in due) action();
         }
 
-        internal static bool Defers(GameObject go) => building > 0 || go.isPrefab;
+        internal static bool Defers(GameObject go) => building > 0 || go.transform.root.gameObject.isPrefab;
 
         internal static void Register(GameObject go)
         {
@@ -176,10 +176,11 @@ namespace UnityEngine
 
         internal static void Unregister(GameObject go) => objects.Remove(go);
 
-        internal static IEnumerable<GameObject> SceneObjects() => objects.ToArray();
+        /// <summary>The objects of the scene: prefabs and their children are not in it.</summary>
+        internal static IEnumerable<GameObject> SceneObjects() => objects.Where(go => !go.transform.root.gameObject.isPrefab).ToArray();
 
         private static List<Behaviour> Behaviours() =>
-            objects.ToArray().SelectMany(go => go.components.OfType<Behaviour>()).Where(b => b.awoken).ToList();
+            SceneObjects().SelectMany(go => go.components.OfType<Behaviour>()).Where(b => b.awoken).ToList();
 
         internal static void QueueDestroy(Object obj, float when) => destroyQueue.Add(new KeyValuePair<float, Object>(when, obj));
 
