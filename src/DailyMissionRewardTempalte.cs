@@ -1,0 +1,6 @@
+/// <summary>
+/// One entry of Json/DailyMissionReward. No file reads a member yet.
+/// </summary>
+public class DailyMissionRewardTempalte
+{
+}

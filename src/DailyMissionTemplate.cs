@@ -1,0 +1,6 @@
+/// <summary>
+/// One entry of Json/DailyMission, the missions a day can draw from. No file reads a member yet.
+/// </summary>
+public class DailyMissionTemplate
+{
+}
