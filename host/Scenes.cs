@@ -31,6 +31,7 @@ namespace Host
         private static void BuildLobby()
         {
             new GameObject("Main Camera").AddComponent<Camera>();
+            BuildGameData();
         }
 
         private static void BuildBattle()
