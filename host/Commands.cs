@@ -84,8 +84,7 @@ namespace Host
             int dot = target.LastIndexOf('.');
             if (dot < 0) throw new ArgumentException("Expected Component.member: " + target);
             string typeName = target.Substring(0, dot);
-            var type = AppDomain.CurrentDomain.GetAssemblies()
-                .Where(a => a.GetName().Name == "Game" || a.GetName().Name == "Stubs")
+            var type = new[] { "Game", "Stubs" }.Select(name => Assembly.Load(name))
                 .SelectMany(a => a.GetTypes())
                 .Where(t => t.Name == typeName || t.FullName == typeName)
                 .OrderBy(t => typeof(Component).IsAssignableFrom(t) && Resources.FindObjectsOfTypeAll(t).Length > 0 ? 0 : 1)
@@ -105,6 +104,8 @@ namespace Host
         {
             if (type == typeof(string)) return text;
             if (type.IsEnum) return int.TryParse(text, out var n) ? Enum.ToObject(type, n) : Enum.Parse(type, text, true);
+            var wrap = type.GetConstructors().FirstOrDefault(c => c.GetParameters().Length == 1 && c.GetParameters()[0].ParameterType.IsPrimitive);
+            if (wrap != null) return wrap.Invoke(new[] { Convert(text, wrap.GetParameters()[0].ParameterType) });
             return System.Convert.ChangeType(text, Nullable.GetUnderlyingType(type) ?? type, CultureInfo.InvariantCulture);
         }
     }
