@@ -17,6 +17,7 @@ namespace Game.Tests
             Application.platform = RuntimePlatform.Android;
             Application.openedUrls.Clear();
             Host.Scenes.Register();
+            ReloadStatics();
         }
 
         /// <summary>Writes the settings to disk and reads them back, as a restart does.</summary>
@@ -24,7 +25,14 @@ namespace Game.Tests
         {
             PlayerPrefs.Save();
             Application.persistentDataPath = Application.persistentDataPath;
+            ReloadStatics();
         }
+
+        /// <summary>
+        /// Runs the game's static initialisers again, as a new process does: Constants reads the save
+        /// folder. (Reflection's Invoke does not run an initialiser twice; its code pointer does.)
+        /// </summary>
+        private static unsafe void ReloadStatics() => ((delegate*<void>)typeof(Constants).TypeInitializer.MethodHandle.GetFunctionPointer())();
 
         public virtual void Dispose() => EngineLoop.Reset();
     }
