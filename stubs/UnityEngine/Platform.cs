@@ -57,6 +57,19 @@ namespace UnityEngine
 
         public static void Quit() => EngineLoop.Quit();
 
+        public delegate void AdvertisingIdentifierCallback(string advertisingId, bool trackingEnabled, string errorMsg);
+
+        /// <summary>The device's advertising id, that RequestAdvertisingIdentifierAsync answers.</summary>
+        public static string advertisingIdentifier { get; set; } = "ads-" + Environment.MachineName.ToLowerInvariant();
+
+        /// <summary>Mobile platforms only; the answer comes on the next frame.</summary>
+        public static bool RequestAdvertisingIdentifierAsync(AdvertisingIdentifierCallback callback)
+        {
+            if (!isMobilePlatform) return false;
+            EngineLoop.RunOnMainThread(() => callback(advertisingIdentifier, true, ""));
+            return true;
+        }
+
         internal static void Log(string message, LogType type)
         {
             Console.WriteLine(message);
@@ -186,17 +199,23 @@ namespace UnityEngine
         public static string EscapeURL(string s) => Uri.EscapeDataString(s).Replace("%20", "+");
     }
 
-    /// <summary>There is no Android runtime here: every call into Java throws, which the callers catch.</summary>
+    /// <summary>
+    /// There is no Android runtime here: every call into Java throws, which the callers catch, except
+    /// the static fields of a plugin's Java class that a stand-in class of the same full name provides.
+    /// </summary>
     public class AndroidJavaObject : IDisposable
     {
+        private readonly Type standIn;
+
         public AndroidJavaObject(string className, params object[] args)
         {
-            throw new PlatformNotSupportedException("No Android runtime: " + className);
+            standIn = this is AndroidJavaClass ? typeof(AndroidJavaObject).Assembly.GetType(className) : null;
+            if (standIn == null) throw new PlatformNotSupportedException("No Android runtime: " + className);
         }
 
         public T Call<T>(string methodName, params object[] args) => throw new PlatformNotSupportedException();
         public void Call(string methodName, params object[] args) => throw new PlatformNotSupportedException();
-        public T GetStatic<T>(string fieldName) => throw new PlatformNotSupportedException();
+        public T GetStatic<T>(string fieldName) => standIn.GetField(fieldName) is System.Reflection.FieldInfo field ? (T)field.GetValue(null) : throw new PlatformNotSupportedException();
         public T CallStatic<T>(string methodName, params object[] args) => throw new PlatformNotSupportedException();
         public void Dispose() { }
     }
