@@ -29,10 +29,12 @@ public class PushNotifyManager : MonoBehaviour
 
 	private static void HandleNotificationReceived(OSNotification notification)
 	{
+		HandleNotification(notification.payload.body, notification.payload.additionalData, notification.isAppInFocus);
 	}
 
 	public static void HandleNotificationOpened(OSNotificationOpenedResult result)
 	{
+		HandleNotification(result.notification.payload.body, result.notification.payload.additionalData, result.notification.isAppInFocus);
 	}
 
 	/// <summary>
