@@ -24,6 +24,7 @@ namespace Host
         private static void BuildSplash()
         {
             new GameObject("Main Camera").AddComponent<Camera>();
+            AddPushNotify();
         }
 
         private static void BuildSdkTest()
@@ -35,6 +36,7 @@ namespace Host
             g2Sdk.clientKeyReal = "real-client-key";
             sdk.AddComponent<AuthenticationManager>();
             sdk.AddComponent<PlayerDataManager>();
+            AddTracking(sdk);
             // Both harnesses register the one sign-in listener; AuthenticationTest starts last, so it
             // keeps it. After a sign-in, `PlayerDataManager.Initialize` starts the cloud save.
             var playerDataTest = new GameObject("PlayerDataManagerTest").AddComponent<PlayerDataManagerTest>();
