@@ -35,7 +35,7 @@ namespace Game.Tests
                 var test = Object.FindObjectOfType<Test>();
                 test.Init();
                 Assert.True(EngineLoop.RunUntil(() => logs.Contains("Sdk init: True")));
-                Assert.Equal("Pilot", PlayerPrefs.GetString(Constants.CACHE_ACCOUNT_NAME_KEY));
+                Assert.Equal("Pilot", PlayerPrefs.GetString(ALLATRO.Sdk.Services.Tracking.Constants.CACHE_ACCOUNT_NAME_KEY));
                 test.LogOpen();
                 test.LogLogin();
                 test.LogPayment();
