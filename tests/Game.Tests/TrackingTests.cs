@@ -48,12 +48,12 @@ namespace Game.Tests
                 FB.appLinkUrl = "";
             }
 
+            // The posts run side by side, so they may arrive in any order.
             var events = Arrived(7);
-            Assert.Equal(new[] { 2, 3, 1, 0, 0, 0, 4 }, events.Select(e => (int)e.Value["activityType"]));
-            Assert.Equal(new[] { "", "", "", "GAME_PAYMENT_UPDATE", "GAME_PAYMENT_UPDATE", "Play game", "" }, events.Select(e => (string)e.Value["activityTypeExtend"]));
-            Assert.Equal(new[] { 0, 0, 0, 10, 10, 0, 0 }, events.Select(e => (int)e.Value["amount"]));
+            Assert.Equal(new[] { "0/GAME_PAYMENT_UPDATE/10", "0/GAME_PAYMENT_UPDATE/10", "0/Play game/0", "1//0", "2//0", "3//0", "4//0" },
+                events.Select(e => $"{e.Value["activityType"]}/{e.Value["activityTypeExtend"]}/{e.Value["amount"]}").OrderBy(e => e, System.StringComparer.Ordinal));
             Assert.All(events, e => Assert.Equal("sandbox-client-key", e.Key));
-            var login = events[2].Value;
+            var login = events.Single(e => (int)e.Value["activityType"] == 1).Value;
             Assert.Equal("Pilot", (string)login["accountName"]);
             Assert.Equal("1000", (string)login["accountId"]);
             Assert.Equal("sandbox-client-key", (string)login["clientId"]);
