@@ -27,6 +27,9 @@ namespace UnityEngine
 
         public static string activeScene { get; private set; }
 
+        /// <summary>Raised by Reset: the app's process ends, so the outside services' per-app state goes too.</summary>
+        internal static event Action onReset;
+
         /// <summary>Registers the builder that creates a scene's objects and sets their fields.</summary>
         public static void RegisterScene(string name, Action builder) => scenes[name] = builder;
 
@@ -43,6 +46,7 @@ namespace UnityEngine
             Time.Reset();
             Input.Reset();
             PlayerPrefs.Reload();
+            onReset?.Invoke();
         }
 
         /// <summary>Loads a scene at once, as the engine does for the first scene.</summary>
