@@ -122,12 +122,12 @@ namespace Game.Tests
             var tracker = new G2Tracker("rule-key", AppId, "2.0", true);
             tracker.LogEvent(ActivityType.INSTALLED);
             tracker.LogEvent(ActivityType.LOGIN_MIRALIO, "", 0, new GATrackingModel { trackingId = "UA-1", clientId = "ga-7", category = "LOGIN_MIRALIO" });
-            var events = Arrived(2);
+            var events = Arrived(2).Select(e => e.Value).OrderBy(e => (int)e["activityType"]).ToArray();
 
-            Assert.False(events[0].Value.ContainsKey("accountName"));
-            Assert.False(events[0].Value.ContainsKey("accountId"));
-            Assert.False(events[0].Value.ContainsKey("trackingModel"));
-            var model = events[1].Value["trackingModel"];
+            Assert.False(events[1].ContainsKey("accountName"));
+            Assert.False(events[1].ContainsKey("accountId"));
+            Assert.False(events[1].ContainsKey("trackingModel"));
+            var model = events[0]["trackingModel"];
             Assert.Equal("UA-1", (string)model["gaTrackingId"]);
             Assert.Equal("ga-7", (string)model["gaClientId"]);
             Assert.Equal("event", (string)model["hitType"]);
