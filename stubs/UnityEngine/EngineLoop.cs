@@ -90,6 +90,7 @@ namespace UnityEngine
                 foreach (var co in b.coroutines.ToArray()) co.Step();
                 if (b.isActiveAndEnabled) b.RunInvokes();
             }
+            Physics2DTriggers.Step(); // OnTriggerEnter2D of the overlaps that began
             foreach (var due in destroyQueue.Where(d => d.Key <= Time.time).ToList())
             {
                 destroyQueue.Remove(due);
