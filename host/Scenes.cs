@@ -52,6 +52,7 @@ namespace Host
         private static void BuildBattle()
         {
             new GameObject("Main Camera").AddComponent<Camera>();
+            BuildBattleMap();
         }
     }
 }
