@@ -35,6 +35,7 @@ namespace Host
             g2Sdk.clientKeyReal = "real-client-key";
             sdk.AddComponent<AuthenticationManager>();
             sdk.AddComponent<PlayerDataManager>();
+            BuildAds(sdk);
             // Both harnesses register the one sign-in listener; AuthenticationTest starts last, so it
             // keeps it. After a sign-in, `PlayerDataManager.Initialize` starts the cloud save.
             var playerDataTest = new GameObject("PlayerDataManagerTest").AddComponent<PlayerDataManagerTest>();

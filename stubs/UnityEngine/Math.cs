@@ -165,6 +165,8 @@ namespace UnityEngine
         public static Color gray => new Color(0.5f, 0.5f, 0.5f);
 
         public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
+        public static Color operator *(Color c, float f) => new Color(c.r * f, c.g * f, c.b * f, c.a * f);
+        public static Color operator /(Color c, float f) => new Color(c.r / f, c.g / f, c.b / f, c.a / f);
     }
 
     public struct Color32

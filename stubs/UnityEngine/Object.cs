@@ -125,6 +125,16 @@ namespace UnityEngine
             return go;
         }
 
+        /// <summary>A prefab with those components (a RectTransform first makes it a UI object).</summary>
+        public static GameObject CreatePrefab(string name, params Type[] components)
+        {
+            EngineLoop.building++;
+            var go = new GameObject(name, components) { isPrefab = true };
+            EngineLoop.building--;
+            EngineLoop.Unregister(go);
+            return go;
+        }
+
         public Transform transform => (Transform)components[0];
         public GameObject gameObject => this;
         public string tag { get; set; } = "Untagged";

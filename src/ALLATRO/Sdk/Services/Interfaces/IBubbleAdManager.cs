@@ -1,3 +1,5 @@
+using System;
+
 namespace ALLATRO.Sdk.Services.Interfaces
 {
     /// <summary>
@@ -5,5 +7,12 @@ namespace ALLATRO.Sdk.Services.Interfaces
     /// </summary>
     public interface IBubbleAdManager : IG2Service
     {
+        void RegisterListener(Action onLoaded, Action<int, string> onFailedToLoad, Action onOpened, Action onClosed, Action onLeavingApplication);
+        bool OnBack();
+        bool IsBubbleAdShowing();
+        bool IsBubbleAdLoading();
+        void LoadBubbleAd(bool isGetNew = false);
+        bool ShowBubbleAd();
+        bool HideBubbleAd();
     }
 }

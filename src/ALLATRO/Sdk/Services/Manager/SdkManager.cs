@@ -58,6 +58,21 @@ namespace ALLATRO.Sdk.Services.Manager
             get { return GetService(ServiceType.TRACKING) as ITrackingManager; }
         }
 
+        public IAdsManager AdsManager
+        {
+            get { return GetService(ServiceType.ADVERTISEMENT) as IAdsManager; }
+        }
+
+        public IBubbleAdManager BubbleAdManager
+        {
+            get { return GetService(ServiceType.BUBBLE_ADVERTISEMENT) as IBubbleAdManager; }
+        }
+
+        public IMoreGamesManager MoreGameManager
+        {
+            get { return GetService(ServiceType.MORE_GAME) as IMoreGamesManager; }
+        }
+
         public void RegisterService(ServiceType type, IG2Service service)
         {
             services[type] = service;
