@@ -37,6 +37,7 @@ namespace Host
             sdk.AddComponent<AuthenticationManager>();
             sdk.AddComponent<PlayerDataManager>();
             AddTracking(sdk);
+            BuildAds(sdk);
             // Both harnesses register the one sign-in listener; AuthenticationTest starts last, so it
             // keeps it. After a sign-in, `PlayerDataManager.Initialize` starts the cloud save.
             var playerDataTest = new GameObject("PlayerDataManagerTest").AddComponent<PlayerDataManagerTest>();

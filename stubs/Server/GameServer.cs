@@ -39,6 +39,7 @@ namespace Server
             AuthRoutes.Map(app);
             PlayerRoutes.Map(app);
             TrackingRoutes.Map(app);
+            AdsRoutes.Map(app);
             app.Start();
             Address = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
             HttpClient.DefaultProxy = new WebProxy(Address);
