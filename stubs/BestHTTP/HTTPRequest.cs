@@ -1,6 +1,7 @@
 // Replacement of the BestHTTP library (no registry serves it): the members the scripts call, over
 // System.Net.Http.HttpClient, which honours HttpClient.DefaultProxy. The request runs in the
-// background; its callback runs on the engine's main thread at the start of the next frame.
+// background; its callback runs on the engine's main thread at the start of the next frame, in the
+// order the requests were sent.
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -50,11 +51,14 @@ namespace BestHTTP
         public HTTPRequest Send()
         {
             State = HTTPRequestStates.Processing;
-            EngineLoop.WaitFor(Run());
+            var running = Run();
+            EngineLoop.WaitFor(running);
+            // Callbacks run in the order the requests were sent.
+            EngineLoop.RunOnMainThread(() => callback?.Invoke(this, running.IsCompleted ? running.Result : null));
             return this;
         }
 
-        private async Task Run()
+        private async Task<HTTPResponse> Run()
         {
             HTTPResponse response = null;
             try
@@ -95,7 +99,7 @@ namespace BestHTTP
                 Exception = e;
                 State = HTTPRequestStates.Error;
             }
-            EngineLoop.RunOnMainThread(() => callback?.Invoke(this, response));
+            return response;
         }
     }
 

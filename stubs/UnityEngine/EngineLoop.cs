@@ -169,7 +169,18 @@ namespace UnityEngine
                 due = mainThread.ToArray();
                 mainThread.Clear();
             }
-            foreach (var action in due) action();
+            foreach (var action in due)
+            {
+                try
+                {
+                    action();
+                }
+                catch (Exception e)
+                {
+                    // As in the engine, an exception in a callback is logged and the frame goes on.
+                    Debug.LogException(e);
+                }
+            }
         }
 
         internal static bool Defers(GameObject go) => building > 0 || go.transform.root.gameObject.isPrefab;
