@@ -24,6 +24,7 @@ namespace Host
         private static void BuildSplash()
         {
             new GameObject("Main Camera").AddComponent<Camera>();
+            AddMiniGameSdk();
         }
 
         private static void BuildSdkTest()

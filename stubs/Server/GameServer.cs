@@ -38,6 +38,7 @@ namespace Server
             app = builder.Build();
             AuthRoutes.Map(app);
             PlayerRoutes.Map(app);
+            MiniGameRoutes.Map(app);
             app.Start();
             Address = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
             HttpClient.DefaultProxy = new WebProxy(Address);
