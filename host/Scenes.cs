@@ -25,6 +25,7 @@ namespace Host
         {
             new GameObject("Main Camera").AddComponent<Camera>();
             AddPushNotify();
+            AddMiniGameSdk();
         }
 
         private static void BuildSdkTest()

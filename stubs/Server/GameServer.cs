@@ -40,6 +40,7 @@ namespace Server
             PlayerRoutes.Map(app);
             TrackingRoutes.Map(app);
             AdsRoutes.Map(app);
+            MiniGameRoutes.Map(app);
             app.Start();
             Address = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
             HttpClient.DefaultProxy = new WebProxy(Address);
