@@ -59,6 +59,7 @@ namespace UnityEngine.UI
     public class Selectable : Behaviour
     {
         public bool interactable { get; set; } = true;
+        public Image image => GetComponent<Image>();
     }
 
     public class Button : Selectable

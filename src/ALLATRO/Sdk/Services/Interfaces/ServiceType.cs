@@ -9,6 +9,7 @@ namespace ALLATRO.Sdk.Services.Interfaces
         PLAYER_DATA,
         TRACKING,
         BUBBLE_ADVERTISEMENT,
-        MORE_GAME
+        MORE_GAME,
+        ADVERTISEMENT
     }
 }

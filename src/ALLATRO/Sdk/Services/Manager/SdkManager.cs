@@ -58,6 +58,11 @@ namespace ALLATRO.Sdk.Services.Manager
             get { return GetService(ServiceType.TRACKING) as ITrackingManager; }
         }
 
+        public IAdsManager AdsManager
+        {
+            get { return GetService(ServiceType.ADVERTISEMENT) as IAdsManager; }
+        }
+
         public void RegisterService(ServiceType type, IG2Service service)
         {
             services[type] = service;
