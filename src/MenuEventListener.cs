@@ -1,0 +1,182 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// The lobby's main menu: the gold, crystal, energy and spin labels, the shown plane
+/// (Constants.currentPlane), and the buttons and panels that the lucky wheel, the rank screen, VIP
+/// and the tutorials reach. instance is the menu while it is shown, and null while the level
+/// select is shown in its place.
+/// </summary>
+public class MenuEventListener : MonoBehaviour
+{
+    public static MenuEventListener instance;
+
+    public Text txtGold;
+    public Text txtCrystal;
+    public Text txtEnergy;
+    /// <summary>
+    /// Countdown to the next energy, shown while energy is below 100.
+    /// </summary>
+    public Text txtCounter;
+    /// <summary>
+    /// Spins left, on the lucky wheel button.
+    /// </summary>
+    public Text txtSpin;
+    /// <summary>
+    /// Spins left, on the lucky wheel screen.
+    /// </summary>
+    public Text txtTurn;
+    public Text timeCountVip;
+
+    //The shown plane
+    public GameObject lockPlane;
+    public Text txtLevelPlane;
+    public Text txtCardPlane;
+
+    //Lucky wheel
+    public GameObject luckyWheel;
+    public GameObject panelTurn;
+    public GameObject LastCanvas;
+    public GameObject showCanvas;
+    public Button btnMarket;
+    public Button itemShop;
+    /// <summary>
+    /// True while the wheel turns, so the wheel cannot be closed.
+    /// </summary>
+    public bool isClick;
+    public bool isShowSpin;
+
+    /// <summary>
+    /// The chest panel.
+    /// </summary>
+    public GameObject panelBox;
+
+    //Obj tut 2
+    public Button btnInfo;
+    public GameObject tabMissile;
+    public GameObject btnUpgradeItem;
+    public GameObject btnCloseInfo;
+    public Button fight;
+    //Obj tut 3
+    public Button upgrade;
+    public GameObject btnUpgradeGold;
+    public Button back;
+    //Obj tut box
+    public GameObject btnBox;
+    public GameObject btnOpenBoxFree;
+    public GameObject btnOpenBoxFree2;
+    public GameObject btnAcceptBox;
+    public GameObject btnCloseBox;
+    public GameObject cardRewardBox;
+
+    void OnEnable()
+    {
+        instance = this;
+    }
+
+    /// <summary>
+    /// Runs after PlayerPrefController's Start has added the energy of the time the game was closed.
+    /// </summary>
+    void Start()
+    {
+        UpdateText();
+        CheckActive();
+    }
+
+    void OnDisable()
+    {
+        if (instance == this)
+        {
+            instance = null;
+        }
+    }
+
+    public void UpdateText()
+    {
+        txtGold.text = Constants.lastCoin.Value.ToString();
+        txtCrystal.text = Constants.lastCrystal.Value.ToString();
+        txtEnergy.text = Constants.energyToPlay.Value.ToString();
+    }
+
+    public void UpdateTextSpin()
+    {
+        txtSpin.text = Constants.countSpin == -1 ? "FREE" : Constants.countSpin.ToString();
+    }
+
+    /// <summary>
+    /// seconds is the time left to the next energy, shown as m:ss.
+    /// </summary>
+    public void UpdateTxtCounter(int seconds)
+    {
+        txtCounter.gameObject.SetActive(Constants.energyToPlay.Value < 100);
+        txtCounter.text = string.Format("{0}:{1:00}", seconds / 60, seconds % 60);
+    }
+
+    /// <summary>
+    /// Shows the shown plane's lock state, level and cards.
+    /// </summary>
+    public void CheckActive()
+    {
+        int plane = Constants.currentPlane.Value - 1;
+        lockPlane.SetActive(Constants.GetLockPlane(plane) != 1);
+        txtLevelPlane.text = "LV " + Constants.GetLevelPlane(plane);
+        CheckItemContent();
+    }
+
+    public void CheckItemContent()
+    {
+        txtCardPlane.text = Constants.GetCardCollectPlane(Constants.currentPlane.Value - 1).ToString();
+    }
+
+    public void ClickBox()
+    {
+        panelBox.SetActive(true);
+    }
+
+    /// <summary>
+    /// Buys the shown plane while it is locked: Phoenix (index 10) and Dark Buster (index 11) are
+    /// store products; the others cost their gold price from LoadJsonUpgrade.
+    /// </summary>
+    public void BuyPlaneClick()
+    {
+        int plane = Constants.currentPlane.Value - 1;
+        if (Constants.GetLockPlane(plane) == 1)
+        {
+            return;
+        }
+        if (plane == 10 || plane == 11)
+        {
+            BuyPlaneInStore(plane);
+            return;
+        }
+        int cost = (int)LoadJsonUpgrade.instance.cost[plane];
+        if (Constants.lastCoin.Value >= cost)
+        {
+            Constants.AddCoin(-cost);
+            Constants.SaveCoin();
+            Constants.SetLockPlane(plane, 1);
+            UpdateText();
+            CheckActive();
+            if (UpgradeRankController.instance != null && UpgradeRankController.instance.gameObject.activeInHierarchy)
+            {
+                UpgradeRankController.instance.SetInfo();
+            }
+            DialogSocial.instance.ShowDialog("UNLOCK SPACESHIP SUCCESSFUL !");
+        }
+        else
+        {
+            DialogSocial.instance.ShowDialog("Not enough gold to unlock your spaceship!");
+        }
+    }
+
+    /// <summary>
+    /// NOT CONNECTED YET: the store (InAppPurchaseController, area I) is not in the build. Area I
+    /// connects it here: InAppPurchaseController.instance.BuyPhoenixPlane() for index 10 and
+    /// BuyDarkBusterPlane() for index 11; the store's purchase then unlocks the plane. Until then
+    /// nothing is bought.
+    /// </summary>
+    private void BuyPlaneInStore(int plane)
+    {
+        Debug.LogWarning("The store is not in the build: spaceship " + (plane + 1) + " is not bought");
+    }
+}
