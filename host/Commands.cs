@@ -8,8 +8,8 @@ namespace Host
 {
     /// <summary>
     /// Turns a typed line into what a tap or the inspector does: `Component.Method args`,
-    /// `set Component.field value` (or a static field of a class), `key KeyCode`, `wait seconds`,
-    /// `scene name` and `quit`.
+    /// `set Component.field value` (or a static field of a class), `tap ObjectName` (a shown
+    /// button), `key KeyCode`, `wait seconds`, `scene name` and `quit`.
     /// </summary>
     public static class Commands
     {
@@ -34,6 +34,10 @@ namespace Host
                         break;
                     case "key":
                         Input.PressKey(Enum.Parse<KeyCode>(words[1]));
+                        EngineLoop.Step();
+                        break;
+                    case "tap":
+                        Tap(string.Join(" ", words.Skip(1)));
                         EngineLoop.Step();
                         break;
                     case "set":
@@ -63,6 +67,14 @@ namespace Host
             var values = parameters.Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray();
             var result = method.Invoke(method.IsStatic ? null : Find(type), values);
             if (method.ReturnType != typeof(void)) Console.WriteLine("=> " + result);
+        }
+
+        /// <summary>Taps the button on the shown object of that name, as the player does.</summary>
+        private static void Tap(string name)
+        {
+            var button = GameObject.Find(name)?.GetComponent<UnityEngine.UI.Button>();
+            if (button == null) throw new ArgumentException("No shown button " + name);
+            button.onClick.Invoke();
         }
 
         private static void Set(string target, string value)

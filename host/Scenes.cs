@@ -47,6 +47,7 @@ namespace Host
         {
             new GameObject("Main Camera").AddComponent<Camera>();
             BuildGameData();
+            BuildLobbyG();
         }
 
         private static void BuildBattle()
