@@ -31,14 +31,8 @@ namespace Host
         private static void BuildSdkTest()
         {
             new GameObject("Main Camera").AddComponent<Camera>();
-            var sdk = new GameObject("G2Sdk");
-            var g2Sdk = sdk.AddComponent<G2Sdk>();
-            g2Sdk.clientKeySandbox = "sandbox-client-key";
-            g2Sdk.clientKeyReal = "real-client-key";
-            sdk.AddComponent<AuthenticationManager>();
-            sdk.AddComponent<PlayerDataManager>();
-            AddTracking(sdk);
-            BuildAds(sdk);
+            BuildSdk();
+            AddTrackingTest();
             // Both harnesses register the one sign-in listener; AuthenticationTest starts last, so it
             // keeps it. After a sign-in, `PlayerDataManager.Initialize` starts the cloud save.
             var playerDataTest = new GameObject("PlayerDataManagerTest").AddComponent<PlayerDataManagerTest>();
@@ -47,10 +41,28 @@ namespace Host
             new GameObject("AuthenticationTest").AddComponent<AuthenticationTest>();
         }
 
+        /// <summary>
+        /// The SDK object, kept across scenes once built: a scene that finds it kept builds no
+        /// second one, as only the scene that the game starts the SDK in holds it.
+        /// </summary>
+        private static void BuildSdk()
+        {
+            if (GameObject.Find("G2Sdk") != null) return;
+            var sdk = new GameObject("G2Sdk");
+            var g2Sdk = sdk.AddComponent<G2Sdk>();
+            g2Sdk.clientKeySandbox = "sandbox-client-key";
+            g2Sdk.clientKeyReal = "real-client-key";
+            sdk.AddComponent<AuthenticationManager>();
+            sdk.AddComponent<PlayerDataManager>();
+            AddTracking(sdk);
+            BuildAds(sdk);
+        }
+
         private static void BuildLobby()
         {
             new GameObject("Main Camera").AddComponent<Camera>();
             BuildGameData();
+            BuildSdk();
             BuildLobbyG();
         }
 

@@ -13,10 +13,7 @@ namespace Host
             push.googleProjectNumber = "100000000001";
         }
 
-        /// <summary>
-        /// TrackingManager beside the SDK object, the analytics tracker, and the Tracking `Test` harness:
-        /// `Test.Init`, then `Test.LogOpen`, `Test.LogLogin`, `Test.LogPayment`, `Test.LogActivity`.
-        /// </summary>
+        /// <summary>TrackingManager beside the SDK object.</summary>
         private static void AddTracking(GameObject sdk)
         {
             var tracking = sdk.AddComponent<TrackingManager>();
@@ -24,6 +21,14 @@ namespace Host
             tracking.productionKey = "real-client-key";
             tracking.oneSignalAppId = "00000000-0000-4000-8000-0000000000c1";
             tracking.gameVersion = "1.0";
+        }
+
+        /// <summary>
+        /// The analytics tracker and the Tracking `Test` harness: `Test.Init`, then `Test.LogOpen`,
+        /// `Test.LogLogin`, `Test.LogPayment`, `Test.LogActivity`.
+        /// </summary>
+        private static void AddTrackingTest()
+        {
             new GameObject("GAv4").AddComponent<GoogleAnalyticsV4>();
             var test = new GameObject("TrackingTest").AddComponent<Test>();
             test.accountName = "Pilot";

@@ -156,7 +156,19 @@ namespace Game.Tests
             Assert.False(SpinWheel.instance.isRotate);
             Assert.True(PopupManager.instance.popup.activeSelf);
             Assert.Equal("DO YOU WANT WATCH VIDEO TO RECEIVE 1 SPIN", PopupManager.instance.txtContent.text);
-            // Its OK plays a full-screen popup through SdkManager.Instance.AdsManager (area D's AdManager).
+
+            // Its OK plays the full-screen popup of set 4 or 5; the popup's reward adds one spin.
+            var ads = ALLATRO.Sdk.Services.Manager.SdkManager.Instance.AdsManager;
+            Assert.True(EngineLoop.RunUntil(() => ads.IsInterstitialLoaded(4)));
+            NextRandomIn(0f, 0.5f);
+            Tap("BtnOk");
+            var slides = UnityEngine.Object.FindObjectOfType<ALLATRO.Sdk.Services.Ads.FullPopupItem>().contentRectTransform;
+            Assert.True(slides.childCount > 0);
+            Tap(slides.GetChild(0).gameObject);
+            Assert.Equal(1, Constants.GetCountSpin());
+            Assert.Equal("1 TURN", menu.txtTurn.text);
+            EngineLoop.Run(1.1f);
+            Assert.Equal("1 Spin received !", Dialog);
         }
 
         [Fact]
