@@ -281,9 +281,11 @@ namespace Game.Tests
 
             menu = Reopen(1890, "quitTime");
             Assert.Equal(61, Constants.GetEnergy());
-            Assert.Equal(0, Constants.GetCountSpin());
+            // Just after midnight, that closing was yesterday: a new day, and a spin.
+            int spins = DateTime.Now.AddSeconds(-1890).Date == DateTime.Now.Date ? 0 : 1;
+            Assert.Equal(spins, Constants.GetCountSpin());
             menu = Reopen(86400, "quitTime");
-            Assert.Equal(1, Constants.GetCountSpin());
+            Assert.Equal(spins + 1, Constants.GetCountSpin());
             Assert.Equal(3, Constants.GetShowEnoughItem());
             Assert.Equal(0, PlayerPrefs.GetInt("WatchGold"));
 
