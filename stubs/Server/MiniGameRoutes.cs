@@ -4,7 +4,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Text;
 using System.Text.Json.Nodes;
@@ -69,7 +68,7 @@ namespace Server
             app.MapGet(Route + "/image/ad-{game:int}-{os:int}-{orientation:int}.png", (int game, int os, int orientation) =>
             {
                 if (game >= games.Length || os > 1 || orientation > 1) return Results.NotFound();
-                return Results.Bytes(orientation == 0 ? BlankPng(360, 640) : BlankPng(640, 360), "image/png");
+                return Results.Bytes((orientation == 0 ? new UnityEngine.Texture2D(360, 640) : new UnityEngine.Texture2D(640, 360)).EncodeToPNG(), "image/png");
             });
             app.MapPost(Route + "/log", async (HttpRequest request) =>
             {
@@ -100,34 +99,5 @@ namespace Server
 
         private static IResult Fail(string message, int statusCode = 200) =>
             Results.Json(new { status = "False", message }, statusCode: statusCode);
-
-        private static byte[] BlankPng(int width, int height)
-        {
-            var png = new MemoryStream();
-            png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
-            Chunk(png, "IHDR", Int(width).Concat(Int(height)).Concat(new byte[] { 8, 6, 0, 0, 0 }).ToArray());
-            var raw = new MemoryStream();
-            using (var z = new ZLibStream(raw, CompressionLevel.Optimal, true))
-                for (int row = 0; row < height; row++) z.Write(new byte[1 + width * 4]);
-            Chunk(png, "IDAT", raw.ToArray());
-            Chunk(png, "IEND", new byte[0]);
-            return png.ToArray();
-        }
-
-        private static byte[] Int(int v) => new[] { (byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v };
-
-        private static void Chunk(Stream png, string type, byte[] body)
-        {
-            var typed = Encoding.ASCII.GetBytes(type).Concat(body).ToArray();
-            uint crc = 0xFFFFFFFF;
-            foreach (var b in typed)
-            {
-                crc ^= b;
-                for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? 0xEDB88320 ^ (crc >> 1) : crc >> 1;
-            }
-            png.Write(Int(body.Length));
-            png.Write(typed);
-            png.Write(Int((int)(crc ^ 0xFFFFFFFF)));
-        }
     }
 }
