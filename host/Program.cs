@@ -5,8 +5,9 @@ using UnityEngine;
 namespace Host
 {
     /// <summary>
-    /// Starts the game as the engine would: sets the save folder, loads the first scene, then runs
-    /// the typed commands from standard input, one a line, and quits at the end of the input.
+    /// Starts the game as the engine would: sets the save folder, loads the first scene and runs it
+    /// until it has gone on to the next, then runs the typed commands from standard input, one a
+    /// line, and quits at the end of the input.
     /// </summary>
     public static class Program
     {
@@ -17,6 +18,8 @@ namespace Host
             Scenes.Register();
             EngineLoop.LoadScene(Scenes.First);
             EngineLoop.Step();
+            // The splash goes on to the Lobby by itself (SplashScreen: its interstitial, then the load).
+            EngineLoop.RunUntil(() => EngineLoop.activeScene != Scenes.First, 10);
             string line;
             while ((line = Console.ReadLine()) != null)
             {

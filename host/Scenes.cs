@@ -26,6 +26,7 @@ namespace Host
             new GameObject("Main Camera").AddComponent<Camera>();
             AddPushNotify();
             AddMiniGameSdk();
+            BuildSplashLoading();
         }
 
         private static void BuildSdkTest()
@@ -64,6 +65,7 @@ namespace Host
             BuildGameData();
             BuildSdk();
             BuildLobbyG();
+            BuildLobbyI();
         }
 
         private static void BuildBattle()

@@ -290,6 +290,11 @@ public static class Constants
     {
         return PlayerPrefs.GetInt("PlaneUpgrading", 0);
     }
+
+    public static void SetPlaneUpgrading(int value)
+    {
+        PlayerPrefs.SetInt("PlaneUpgrading", value);
+    }
     #endregion
 
     #region Levels

@@ -147,6 +147,7 @@ public class InAppPurchaseController : UnityEngine.MonoBehaviour, UnityEngine.Pu
     // the scene changes.
     DontDestroyOnLoad(gameObject);
     instance = this;
+    ProfileManager.Init();
     // Initialization runs once per controller; BuyProductID and OnInitializeFailed start it again
     // when needed.
     if (m_StoreController == null)

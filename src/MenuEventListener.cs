@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -69,6 +70,21 @@ public class MenuEventListener : MonoBehaviour
     public GameObject btnCloseBox;
     public GameObject cardRewardBox;
 
+    //Store and rewarded videos
+    /// <summary>
+    /// The popup that tells the shown plane's unlock result.
+    /// </summary>
+    public GameObject popupNotiLock;
+    public Text txtNotiLock;
+    /// <summary>
+    /// True while the player is offered a video that unlocks plane 2 (RewardedAdsType.SPACE).
+    /// </summary>
+    public bool isWatchVideo;
+    /// <summary>
+    /// The effect of a finished plane upgrade.
+    /// </summary>
+    public GameObject effUpgrade;
+
     void OnEnable()
     {
         instance = this;
@@ -123,6 +139,14 @@ public class MenuEventListener : MonoBehaviour
         CheckItemContent();
     }
 
+    /// <summary>
+    /// Shows the lock state of the plane numbered plane (1 to 12), the shown one.
+    /// </summary>
+    public void CheckLockPlane(int plane)
+    {
+        lockPlane.SetActive(Constants.GetLockPlane(plane - 1) != 1);
+    }
+
     public void CheckItemContent()
     {
         txtCardPlane.text = Constants.GetCardCollectPlane(Constants.currentPlane.Value - 1).ToString();
@@ -170,13 +194,27 @@ public class MenuEventListener : MonoBehaviour
     }
 
     /// <summary>
-    /// NOT CONNECTED YET: the store (InAppPurchaseController, area I) is not in the build. Area I
-    /// connects it here: InAppPurchaseController.instance.BuyPhoenixPlane() for index 10 and
-    /// BuyDarkBusterPlane() for index 11; the store's purchase then unlocks the plane. Until then
-    /// nothing is bought.
+    /// Phoenix (index 10) and Dark Buster (index 11) are bought in the store; its purchase then
+    /// unlocks the plane.
     /// </summary>
     private void BuyPlaneInStore(int plane)
     {
-        Debug.LogWarning("The store is not in the build: spaceship " + (plane + 1) + " is not bought");
+        if (plane == 10)
+        {
+            InAppPurchaseController.instance.BuyPhoenixPlane();
+        }
+        else
+        {
+            InAppPurchaseController.instance.BuyDarkBusterPlane();
+        }
+    }
+
+    /// <summary>
+    /// Hides the upgrade effect after it has shown for two seconds.
+    /// </summary>
+    public IEnumerator WaitHideEff()
+    {
+        yield return new WaitForSeconds(2f);
+        effUpgrade.SetActive(false);
     }
 }

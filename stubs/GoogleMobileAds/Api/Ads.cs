@@ -22,6 +22,11 @@ namespace GoogleMobileAds.Api
         {
             EngineLoop.RunOnMainThread(() => OnAdLoaded?.Invoke(this, EventArgs.Empty));
         }
+
+        /// <summary>Nothing is drawn.</summary>
+        public void Hide()
+        {
+        }
     }
 
     public class NativeExpressAdView

@@ -30,7 +30,7 @@ namespace UnityEngine.Purchasing
 
     public interface IAppleExtensions
     {
-        /// <summary>Delivers the owned non-consumables to ProcessPurchase again, then calls back.</summary>
+        /// <summary>Gives the owned non-consumables their receipts back, then calls back (true: restored).</summary>
         void RestoreTransactions(Action<bool> callback);
     }
 
@@ -182,7 +182,6 @@ namespace UnityEngine.Purchasing
                     if (owned.TryGetValue(product.definition.id, out var receipt))
                     {
                         product.receipt = receipt;
-                        listener.ProcessPurchase(new PurchaseEventArgs(product));
                     }
                 }
                 callback(true);
