@@ -6,7 +6,7 @@ namespace Host
 {
     /// <summary>
     /// Starts the game as the engine would: sets the save folder, loads the first scene and runs it
-    /// until it has gone on to the next, then runs the typed commands from standard input, one a
+    /// until it has gone on to the Lobby, then runs the typed commands from standard input, one a
     /// line, and quits at the end of the input.
     /// </summary>
     public static class Program
@@ -18,8 +18,10 @@ namespace Host
             Scenes.Register();
             EngineLoop.LoadScene(Scenes.First);
             EngineLoop.Step();
-            // The splash goes on to the Lobby by itself (SplashScreen: its interstitial, then the load).
-            EngineLoop.RunUntil(() => EngineLoop.activeScene != Scenes.First, 10);
+            // The splash goes on to the Lobby by itself (SplashScreen: its interstitial, then the load),
+            // and its loading screen hides once the Lobby has started.
+            EngineLoop.RunUntil(() => EngineLoop.activeScene != Scenes.First
+                && !UnityEngine.Object.FindObjectOfType<SplashScreen>().canvasLoad.activeSelf, 10);
             string line;
             while ((line = Console.ReadLine()) != null)
             {

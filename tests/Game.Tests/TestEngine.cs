@@ -47,9 +47,14 @@ namespace Game.Tests
 
         /// <summary>
         /// Runs the game's static initialisers again, as a new process does: Constants reads the save
-        /// folder. (Reflection's Invoke does not run an initialiser twice; its code pointer does.)
+        /// folder, and the settings are not started yet. (Reflection's Invoke does not run an
+        /// initialiser twice; its code pointer does.)
         /// </summary>
-        private static unsafe void ReloadStatics() => ((delegate*<void>)typeof(Constants).TypeInitializer.MethodHandle.GetFunctionPointer())();
+        private static unsafe void ReloadStatics()
+        {
+            ((delegate*<void>)typeof(Constants).TypeInitializer.MethodHandle.GetFunctionPointer())();
+            ProfileManager.settingProfile = null;
+        }
 
         public virtual void Dispose() => EngineLoop.Reset();
     }
