@@ -7,6 +7,8 @@ using System.Globalization;
 using System.Linq;
 using Newtonsoft.Json;
 
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Game.Tests")]
+
 namespace UnityEngine.Purchasing
 {
     public interface IStoreListener
@@ -121,14 +123,17 @@ namespace UnityEngine.Purchasing
             }).ToArray());
         }
 
-        /// <summary>For a test: pays one purchase of that product; the next purchase of it uses it.</summary>
-        public static void Pay(string productId)
+        /// <summary>
+        /// For a test only (internal, seen by the tests' assembly, not by the host's commands): pays
+        /// one purchase of that product; the next purchase of it uses it.
+        /// </summary>
+        internal static void Pay(string productId)
         {
             paid.Add(productId);
         }
 
         /// <summary>For a test: forgets every payment, receipt and owned product (a new store account).</summary>
-        public static void Reset()
+        internal static void Reset()
         {
             paid.Clear();
             receipts.Clear();
