@@ -40,7 +40,14 @@ namespace UnityEngine
             objects.Clear();
             destroyQueue.Clear();
             lock (mainThread) mainThread.Clear();
-            lock (background) background.Clear();
+            Task[] running;
+            lock (background)
+            {
+                running = background.ToArray();
+                background.Clear();
+            }
+            // Requests in flight reach their server before the new start; their answers are dropped.
+            Task.WaitAll(running, TimeSpan.FromSeconds(30));
             pendingLoad = null;
             activeScene = null;
             Time.Reset();

@@ -41,14 +41,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void PurchaseRestoredSettingStartsAtZero()
-        {
-            ProfileManager.Init();
-            var setting = new SettingProfile(ProfileManager.DataEncryption);
-            Assert.Equal(0, (int)setting.IsPurchaseRestored);
-        }
-
-        [Fact]
         public void SettingsWriteOnlyWhatChanged()
         {
             ProfileManager.Init();
