@@ -71,21 +71,10 @@ namespace GoogleMobileAds.Api
         }
     }
 
-    public class InterstitialAd
+    /// <summary>A full-screen ad: loads on the next frame (or fails when told to), and is used up when shown.</summary>
+    public abstract class FullScreenAd
     {
-        /// <summary>For a test: the next LoadAd of an interstitial fails (OnAdFailedToLoad); that load clears it.</summary>
-        public static bool failNextLoad;
-
         private bool loaded;
-
-        static InterstitialAd()
-        {
-            EngineLoop.onReset += () => failNextLoad = false;
-        }
-
-        public InterstitialAd(string adUnitId)
-        {
-        }
 
         public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
@@ -93,10 +82,8 @@ namespace GoogleMobileAds.Api
         public event EventHandler<EventArgs> OnAdClosed;
         public event EventHandler<EventArgs> OnAdLeavingApplication;
 
-        public void LoadAd(AdRequest request)
+        protected void Load(bool fail)
         {
-            bool fail = failNextLoad;
-            failNextLoad = false;
             EngineLoop.RunOnMainThread(() =>
             {
                 if (fail)
@@ -119,19 +106,44 @@ namespace GoogleMobileAds.Api
             }
             loaded = false;
             OnAdOpening?.Invoke(this, EventArgs.Empty);
+            Play();
             OnAdClosed?.Invoke(this, EventArgs.Empty);
+        }
+
+        /// <summary>What the ad does between opening and closing.</summary>
+        protected virtual void Play()
+        {
+        }
+    }
+
+    public class InterstitialAd : FullScreenAd
+    {
+        /// <summary>For a test: the next LoadAd of an interstitial fails (OnAdFailedToLoad); that load clears it.</summary>
+        public static bool failNextLoad;
+
+        static InterstitialAd()
+        {
+            EngineLoop.onReset += () => failNextLoad = false;
+        }
+
+        public InterstitialAd(string adUnitId)
+        {
+        }
+
+        public void LoadAd(AdRequest request)
+        {
+            Load(failNextLoad);
+            failNextLoad = false;
         }
     }
 
     /// <summary>One rewarded video for the whole app (Instance); a new app start gets a new one.</summary>
-    public class RewardBasedVideoAd
+    public class RewardBasedVideoAd : FullScreenAd
     {
         /// <summary>For a test: the next LoadAd of a rewarded video fails (OnAdFailedToLoad); that load clears it.</summary>
         public static bool failNextLoad;
 
         private static RewardBasedVideoAd instance;
-
-        private bool loaded;
 
         static RewardBasedVideoAd()
         {
@@ -148,44 +160,20 @@ namespace GoogleMobileAds.Api
 
         public static RewardBasedVideoAd Instance => instance ?? (instance = new RewardBasedVideoAd());
 
-        public event EventHandler<EventArgs> OnAdLoaded;
-        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-        public event EventHandler<EventArgs> OnAdOpening;
         public event EventHandler<EventArgs> OnAdStarted;
         public event EventHandler<Reward> OnAdRewarded;
-        public event EventHandler<EventArgs> OnAdClosed;
-        public event EventHandler<EventArgs> OnAdLeavingApplication;
 
         public void LoadAd(AdRequest request, string adUnitId)
         {
-            bool fail = failNextLoad;
+            Load(failNextLoad);
             failNextLoad = false;
-            EngineLoop.RunOnMainThread(() =>
-            {
-                if (fail)
-                {
-                    OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs("No fill"));
-                    return;
-                }
-                loaded = true;
-                OnAdLoaded?.Invoke(this, EventArgs.Empty);
-            });
         }
 
-        public bool IsLoaded() => loaded;
-
-        /// <summary>Plays the video to its end: opening, started, rewarded (1 "reward"), closed.</summary>
-        public void Show()
+        /// <summary>Plays the video to its end: started, then rewarded (1 "reward").</summary>
+        protected override void Play()
         {
-            if (!loaded)
-            {
-                return;
-            }
-            loaded = false;
-            OnAdOpening?.Invoke(this, EventArgs.Empty);
             OnAdStarted?.Invoke(this, EventArgs.Empty);
             OnAdRewarded?.Invoke(this, new Reward("reward", 1));
-            OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
     }
 }
