@@ -58,6 +58,15 @@ namespace Game.Tests
 
         private static string Key() => Guid.NewGuid().ToString("N");
 
+        /// <summary>Starts the app on that device's save folder, signed in with the key, cloud save started.</summary>
+        private void OnDevice(string saveFolder, string key)
+        {
+            StartDevice(saveFolder, "SdkTest");
+            Listen();
+            SignIn(key, false);
+            PlayerData.Initialize();
+        }
+
         [Fact]
         public void SignInCachesTheTokenAndReusesIt()
         {
@@ -117,19 +126,13 @@ namespace Game.Tests
             PlayerData.SavePlayerData(new PlayerDataTest { LevelMax = 1 });
             Assert.Equal("saved 0", Next());
 
-            StartDevice(deviceB, "SdkTest");
-            Listen();
-            SignIn(key);
-            PlayerData.Initialize();
+            OnDevice(deviceB, key);
             PlayerData.LoadPlayerData();
             Assert.Equal("loaded 0 1", Next());
             PlayerData.SavePlayerData(new PlayerDataTest { LevelMax = 2 });
             Assert.Equal("saved 0", Next());
 
-            StartDevice(deviceA, "SdkTest");
-            Listen();
-            SignIn(key, false);
-            PlayerData.Initialize();
+            OnDevice(deviceA, key);
             Server.GameServer.Stop();
             PlayerData.SavePlayerData(new PlayerDataTest { LevelMax = 3 });
             Assert.Equal("saved 408", Next());
@@ -140,16 +143,10 @@ namespace Game.Tests
             PlayerData.LoadPlayerData();
             Assert.Equal("loaded 0 2", Next());
 
-            StartDevice(deviceB, "SdkTest");
-            Listen();
-            SignIn(key, false);
-            PlayerData.Initialize();
+            OnDevice(deviceB, key);
             PlayerData.SavePlayerData(new PlayerDataTest { LevelMax = 4 });
             Assert.Equal("saved 0", Next());
-            StartDevice(deviceA, "SdkTest");
-            Listen();
-            SignIn(key, false);
-            PlayerData.Initialize();
+            OnDevice(deviceA, key);
             Server.GameServer.Stop();
             PlayerData.SavePlayerData(new PlayerDataTest { LevelMax = 5 });
             Assert.Equal("saved 408", Next());
@@ -158,10 +155,7 @@ namespace Game.Tests
             Assert.Equal("conflict 5 4", Next());
             PlayerData.ResolveConflict(DataId.LOCAL);
             EngineLoop.Step();
-            StartDevice(deviceB, "SdkTest");
-            Listen();
-            SignIn(key, false);
-            PlayerData.Initialize();
+            OnDevice(deviceB, key);
             PlayerData.LoadPlayerData();
             Assert.Equal("loaded 0 5", Next());
         }
