@@ -21,7 +21,6 @@ namespace ALLATRO.Sdk.Services.Ads
         public Sprite coinSprite;
 
         private const string pathGetPopup = "ads/popup";
-        private bool isAdLoading;
 
         public Action onOpening { get; set; }
         public Action onClosed { get; set; }
@@ -72,11 +71,6 @@ namespace ALLATRO.Sdk.Services.Ads
 
         private void LoadPopups()
         {
-            if (isAdLoading)
-            {
-                return;
-            }
-
             try
             {
                 StringBuilder sbPath = new StringBuilder();
@@ -86,7 +80,6 @@ namespace ALLATRO.Sdk.Services.Ads
                 HTTPRequest request;
                 if (SdkManager.Instance.PrepareRequest(sbPath.ToString(), HTTPMethods.Get, LoadPopupsCallback, out request))
                 {
-                    isAdLoading = true;
                     G2Logger.Log(request.Uri + "");
                     request.Send();
                 }
@@ -107,7 +100,6 @@ namespace ALLATRO.Sdk.Services.Ads
 
         private void LoadPopupsCallback(HTTPRequest req, HTTPResponse resp)
         {
-            isAdLoading = false;
             string error = null;
             if (resp == null)
             {
