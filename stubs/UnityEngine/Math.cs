@@ -150,6 +150,7 @@ namespace UnityEngine
 
         public override bool Equals(object other) => other is Rect r && r == this;
         public override int GetHashCode() => HashCode.Combine(x, y, width, height);
+        public override string ToString() => $"(x:{x:F2}, y:{y:F2}, width:{width:F2}, height:{height:F2})";
     }
 
     public struct Color
