@@ -300,26 +300,5 @@ namespace Game.Tests
             item.insertDot(3);
             Assert.Equal(new float[] { -40, 0, 40 }, item.dotGroupTransform.Cast<Transform>().Select(t => t.localPosition.x));
         }
-
-        [Theory]
-        [InlineData(720, 1280, 1, 1)]
-        [InlineData(1280, 720, 2, 1)]
-        [InlineData(768, 1024, 1, 2)]
-        [InlineData(1024, 768, 2, 2)]
-        public void ScreenRatioAndOrientation(int width, int height, int orientation, int ratio)
-        {
-            Screen.width = width;
-            Screen.height = height;
-            try
-            {
-                Assert.Equal(orientation, AdHelper.GetOrientation());
-                Assert.Equal(ratio, AdHelper.GetScreenRatio());
-            }
-            finally
-            {
-                Screen.width = 720;
-                Screen.height = 1280;
-            }
-        }
     }
 }

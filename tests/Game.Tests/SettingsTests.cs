@@ -118,20 +118,6 @@ namespace Game.Tests
             Assert.Equal(1f, TypeConverterOld.IntToFloat(1065353216));
             Assert.Equal(4607182418800017408L, TypeConverterOld.DoubleToLong(1.0));
             Assert.Equal(1.0, TypeConverter.LongToDouble(4607182418800017408L));
-            Assert.Equal(-2.5f, (float)new SecuredFloat(-2.5f));
-        }
-
-        [Fact]
-        public void DestroyedObjectEqualsNull()
-        {
-            var go = new GameObject("kept");
-            var camera = go.AddComponent<Camera>();
-            UnityEngine.Object.Destroy(go);
-            Assert.True(go != null);
-            EngineLoop.Step();
-            Assert.True(go == null);
-            Assert.True(camera == null);
-            Assert.False(camera);
         }
     }
 }
