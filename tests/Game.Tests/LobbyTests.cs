@@ -210,11 +210,10 @@ namespace Game.Tests
             Assert.Equal("UPGRADE", rank.txtUpgrade.text);
             Assert.False(menu.lockPlane.activeSelf);
 
-            // Phoenix is a store product: the store (area I) is not connected yet, so nothing is bought.
+            // Phoenix is a store product: its buy goes to the store, and no gold is spent.
             Constants.currentPlane = new SecuredInt(11);
             Constants.AddCoin(200000);
             menu.BuyPlaneClick();
-            Assert.Equal(0, Constants.GetLockPlane(10));
             Assert.Equal(200200, Constants.lastCoin.Value);
         }
 

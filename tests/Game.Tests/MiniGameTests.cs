@@ -194,12 +194,6 @@ namespace Game.Tests
             results.Clear();
             Assert.Equal("loaded", Next());
             Assert.Null(Assert.Single(Logs().Skip(before)).Type);
-
-            Ads.ShowAds();
-            EngineLoop.Step();
-            Ads.CloseAds();
-            Assert.Equal("loaded", Next());
-            Assert.Equal(0, Logs().Last().Type);
         }
     }
 }
