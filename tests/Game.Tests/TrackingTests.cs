@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
 using ALLATRO.Sdk.Services.Tracking;
+using com.g2.miralio.sdk;
 using Facebook.Unity;
 using Server;
 using UnityEngine;
@@ -73,7 +74,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SetUtmKeepsTheFirstCookieAndALaterDeviceInfoLoadsIt()
+        public void SetUtmKeepsTheFirstCookieAndThePluginsReferrerIsCachedAndSent()
         {
             var info = new DeviceInfo(AppId);
             info.SetUtm("https://link.example/?id=7&cookie=undefined");
@@ -84,6 +85,20 @@ namespace Game.Tests
 
             Restart();
             Assert.Equal("utm_source%3Dads", new DeviceInfo(AppId).utm);
+
+            const string referrer = "utm_source=store&utm_medium=organic";
+            G2SdkData.referrer = referrer;
+            try
+            {
+                new G2Tracker("rule-key", AppId, "2.0", true).LogEvent(ActivityType.INSTALLED);
+            }
+            finally
+            {
+                G2SdkData.referrer = string.Empty;
+            }
+            Assert.Equal(referrer, (string)Arrived(1)[0].Value["utm"]);
+            Restart();
+            Assert.Equal(referrer, new DeviceInfo(AppId).utm);
         }
 
         [Fact]
@@ -135,17 +150,22 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AccountInfoFallsBackToTheDeviceName()
+        public void AnAccountIdThatDoesNotParseIsLoggedAndSentAs0()
         {
-            var account = new AccountInfo();
-            Assert.Equal(SystemInfo.deviceName, account.accountName);
-            Assert.Equal(0, account.accountId);
-
-            account.SaveAccount("Ace", 42);
-            Restart();
-            account = new AccountInfo();
-            Assert.Equal("Ace", account.accountName);
-            Assert.Equal(42, account.accountId);
+            var logs = new List<string>();
+            Application.LogCallback log = (text, trace, type) => logs.Add(text);
+            Application.logMessageReceived += log;
+            PlayerPrefs.SetString(ALLATRO.Sdk.Services.Tracking.Constants.CACHE_ACCOUNT_ID_KEY, "Ace");
+            try
+            {
+                new G2Tracker("rule-key", AppId, "2.0", true).LogLoginEvent();
+            }
+            finally
+            {
+                Application.logMessageReceived -= log;
+            }
+            Assert.Contains(logs, l => l.StartsWith("System.FormatException"));
+            Assert.Equal("0", (string)Arrived(1)[0].Value["accountId"]);
         }
     }
 }
