@@ -43,15 +43,6 @@ namespace Game.Tests
             Popups.RegisterInterstitialListener(() => events.Add("opened"), () => events.Add("closed"), null, reward => events.Add("reward " + reward));
         }
 
-        private string Next()
-        {
-            EngineLoop.RunUntil(() => events.Count > 0);
-            Assert.NotEmpty(events);
-            string first = events[0];
-            events.RemoveAt(0);
-            return first;
-        }
-
         /// <summary>How many times the server got that request or log line, after the requests in flight land.</summary>
         private static int Served(string line)
         {
@@ -70,7 +61,7 @@ namespace Game.Tests
             loader.onImageFailedToLoad += id => events.Add(id + " failed");
             const string bundle = "com.example.moonminer";
             loader.GetImage(bundle, Images + bundle + "_popup_1.png", AdEnums.ImageType.POPUP);
-            Assert.Equal(bundle + " 720", Next());
+            Assert.Equal(bundle + " 720", Next(events));
             Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, bundle + "_popup.png")));
             Assert.Equal(Images + bundle + "_popup_1.png", PlayerPrefs.GetString(bundle + "_popup"));
 
@@ -80,11 +71,11 @@ namespace Game.Tests
             events.Clear();
 
             loader.GetImage(bundle, Images + bundle + "_popup_2.png", AdEnums.ImageType.POPUP);
-            Assert.Equal(bundle + " 1280", Next());
+            Assert.Equal(bundle + " 1280", Next(events));
             Assert.Equal(Images + bundle + "_popup_2.png", PlayerPrefs.GetString(bundle + "_popup"));
 
             loader.GetImage("com.example.gone", Images + "com.example.gone_popup_1.png", AdEnums.ImageType.POPUP);
-            Assert.Equal("com.example.gone failed", Next());
+            Assert.Equal("com.example.gone failed", Next(events));
         }
 
         [Fact]
@@ -92,13 +83,13 @@ namespace Game.Tests
         {
             var manager = Object.FindObjectOfType<BubbleAdManager>();
             Assert.False(Bubbles.ShowBubbleAd());
-            Assert.Equal("failed 0", Next());
-            Assert.Equal("loaded", Next());
+            Assert.Equal("failed 0", Next(events));
+            Assert.Equal("loaded", Next(events));
             Assert.Equal(1, Served("bubble os=0"));
             Assert.True(EngineLoop.RunUntil(() => manager.listAdItem.All(b => b.gameObject.activeSelf && b.icon.sprite != null)));
 
             Assert.True(Bubbles.ShowBubbleAd());
-            Assert.Equal("opened", Next());
+            Assert.Equal("opened", Next(events));
             Assert.True(manager.bubbleGroup.activeSelf);
             var bubble = manager.listAdItem[1];
             bubble.OnBeginDrag(new PointerEventData());
@@ -108,12 +99,12 @@ namespace Game.Tests
             Assert.True(manager.panelAd.activeSelf);
 
             bubble.ClickAd();
-            Assert.Equal("leaving", Next());
+            Assert.Equal("leaving", Next(events));
             Assert.Equal(1, Served("click bubble-1/com.example.cometcourier 0"));
             Assert.Equal("https://play.example/store/apps/details?id=com.example.cometcourier", Application.openedUrls.Last());
 
             manager.CloseAd();
-            Assert.Equal("closed", Next());
+            Assert.Equal("closed", Next(events));
             Assert.Equal(1, Served("close bubble-1"));
         }
 
@@ -122,21 +113,21 @@ namespace Game.Tests
         {
             SdkManager.Init("", true);
             Bubbles.LoadBubbleAd(true);
-            Assert.Equal("failed 401", Next());
+            Assert.Equal("failed 401", Next(events));
             SdkManager.Init("sandbox-client-key", true);
             Bubbles.LoadBubbleAd(true);
-            Assert.Equal("loaded", Next());
+            Assert.Equal("loaded", Next(events));
             SdkManager.Init("", true);
             Bubbles.LoadBubbleAd(true);
-            Assert.Equal("loaded", Next());
+            Assert.Equal("loaded", Next(events));
             GameServer.Stop();
             try
             {
                 Bubbles.LoadBubbleAd(true);
-                Assert.Equal("loaded", Next());
+                Assert.Equal("loaded", Next(events));
                 AgeCache("BubbleAd");
                 Bubbles.LoadBubbleAd(true);
-                Assert.Equal("failed 408", Next());
+                Assert.Equal("failed 408", Next(events));
             }
             finally
             {
@@ -149,13 +140,13 @@ namespace Game.Tests
         {
             var panel = MoreGamePanel;
             MoreGames.LoadMoreGames(1, 9);
-            Assert.Equal("loaded", Next());
+            Assert.Equal("loaded", Next(events));
             Assert.Equal(1, Served("moregames orientation=1 os=0 offset=1 limit=5"));
             var game = panel.listAdItem[0];
             Assert.Equal("Comet Courier", game.txtName.text);
 
             Assert.True(MoreGames.ShowMoreGames());
-            Assert.Equal("opened", Next());
+            Assert.Equal("opened", Next(events));
             Assert.Equal(-650, panel.moreGameTransform.localPosition.y, 1);
             EngineLoop.Run(0.5f);
             Assert.True(panel.moreGameTransform.localPosition.y > -650);
@@ -164,14 +155,14 @@ namespace Game.Tests
             Assert.Equal("300", game.textButton.text);
 
             game.btPlay.onClick.Invoke();
-            Assert.Equal("reward 300", Next());
+            Assert.Equal("reward 300", Next(events));
             Assert.Equal(1, Served("click moregames-1/com.example.cometcourier 1"));
             Assert.EndsWith("com.example.cometcourier", Application.openedUrls.Last());
             EngineLoop.Run(0.3f);
             Assert.False(panel.panelAd.activeSelf);
 
             Assert.True(MoreGames.ShowMoreGames());
-            Assert.Equal("opened", Next());
+            Assert.Equal("opened", Next(events));
             Assert.False(game.imageCoin.gameObject.activeSelf);
             Assert.Equal("INSTALL", game.textButton.text);
             game.OpenGame();
@@ -180,9 +171,9 @@ namespace Game.Tests
 
             EngineLoop.Run(0.3f);
             MoreGames.ShowMoreGames();
-            Assert.Equal("opened", Next());
+            Assert.Equal("opened", Next(events));
             panel.CloseAd();
-            Assert.Equal("closed", Next());
+            Assert.Equal("closed", Next(events));
             EngineLoop.Run(0.3f);
             Assert.False(panel.panelAd.activeSelf);
             Assert.Equal(1, Served("close moregames-1"));
@@ -195,7 +186,7 @@ namespace Game.Tests
             Assert.False(Popups.IsInterstitialLoaded(3));
             var item = PopupItem;
             Popups.ShowInterstitial(4);
-            Assert.Equal("opened", Next());
+            Assert.Equal("opened", Next(events));
             Assert.True(item.gameObject.activeSelf);
             Assert.Equal(2, item.contentRectTransform.childCount);
             Assert.Equal(2, item.dotGroupTransform.childCount);
@@ -210,25 +201,25 @@ namespace Game.Tests
             Assert.Contains("\"impressions\":1", PlayerPrefs.GetString("ALLATRO.Sdk.Services.Ads.impressions_" + Orbit));
 
             slide.GetComponent<Button>().onClick.Invoke();
-            Assert.Equal("reward 500", Next());
+            Assert.Equal("reward 500", Next(events));
             Assert.Equal(1, Served("click popup-4/" + Orbit + " 1"));
             Assert.EndsWith(Orbit, Application.openedUrls.Last());
             Assert.False(item.gameObject.activeSelf);
 
             Popups.ShowInterstitial(4);
-            Assert.Equal("opened", Next());
+            Assert.Equal("opened", Next(events));
             slide = item.contentRectTransform.GetChild(0).GetComponent<SlideItem>();
             Assert.False(slide.imageCoin.gameObject.activeSelf);
             slide.GetComponent<Button>().onClick.Invoke();
-            Assert.Equal("reward 0", Next());
+            Assert.Equal("reward 0", Next(events));
             Assert.Equal(1, Served("click popup-4/" + Orbit + " 0"));
 
             Popups.ShowInterstitial(5);
-            Assert.Equal("opened", Next());
+            Assert.Equal("opened", Next(events));
             Assert.Equal(1, item.contentRectTransform.childCount);
             Assert.Equal(0, item.dotGroupTransform.childCount);
             item.Close();
-            Assert.Equal("closed", Next());
+            Assert.Equal("closed", Next(events));
             Assert.Equal(1, Served("close popup-5"));
         }
 
@@ -255,9 +246,9 @@ namespace Game.Tests
         public void ARewardIsGrantedOncePerBundleAcrossAdsAndRestarts()
         {
             MoreGames.LoadMoreGames();
-            Assert.Equal("loaded", Next());
+            Assert.Equal("loaded", Next(events));
             MoreGamePanel.listAdItem[0].OpenGame();
-            Assert.Equal("reward 500", Next());
+            Assert.Equal("reward 500", Next(events));
 
             StartDevice(Application.persistentDataPath, "SdkTest");
             events.Clear();
@@ -275,16 +266,16 @@ namespace Game.Tests
         {
             var bubbles = Object.FindObjectOfType<BubbleAdManager>().listAdItem;
             Bubbles.LoadBubbleAd();
-            Assert.Equal("loaded", Next());
+            Assert.Equal("loaded", Next(events));
             Assert.All(bubbles, b => Assert.True(b.gameObject.activeSelf));
 
             var games = MoreGamePanel.listAdItem;
             MoreGames.LoadMoreGames(4);
-            Assert.Equal("loaded", Next());
+            Assert.Equal("loaded", Next(events));
             Assert.Equal(new[] { "Pixel Pilot", "Gravity Golf", "Void Farmer" }, games.Take(3).Select(g => g.txtName.text));
             Assert.Equal(new[] { true, true, true, false, false }, games.Select(g => g.gameObject.activeSelf));
             MoreGames.LoadMoreGames(0, 0, true);
-            Assert.Equal("loaded", Next());
+            Assert.Equal("loaded", Next(events));
             Assert.All(games, g => Assert.True(g.gameObject.activeSelf));
             Assert.Equal("Orbit Rescue", games[0].txtName.text);
         }

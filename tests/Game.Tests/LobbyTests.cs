@@ -14,9 +14,7 @@ namespace Game.Tests
         /// <summary>Loads the Lobby; a first start counts as closed just now (no new day, no energy).</summary>
         private static MenuEventListener Lobby()
         {
-            if (!PlayerPrefs.HasKey("quitTime")) PlayerPrefs.SetFloat("quitTime", DateTimeUtil.GetNistTimeInMilliseconds());
-            EngineLoop.LoadScene("Lobby");
-            EngineLoop.Step();
+            Load("Lobby");
             return MenuEventListener.instance;
         }
 

@@ -32,15 +32,6 @@ namespace Game.Tests
             Care.faqClose = () => results.Add("faq closed");
         }
 
-        private string Next()
-        {
-            EngineLoop.RunUntil(() => results.Count > 0);
-            Assert.NotEmpty(results);
-            string first = results[0];
-            results.RemoveAt(0);
-            return first;
-        }
-
         /// <summary>Fetches an ad with the server stopped.</summary>
         private void GetAdsOffline()
         {
@@ -48,20 +39,20 @@ namespace Game.Tests
             try
             {
                 Ads.GetAds();
-                Assert.Equal("failed No connection", Next());
+                Assert.Equal("failed No connection", Next(results));
             }
             finally
             {
                 Server.GameServer.Start();
             }
-            Assert.Equal("loaded", Next());
+            Assert.Equal("loaded", Next(results));
         }
 
         [Fact]
         public void HouseAdIsFetchedShownClickedAndClosed()
         {
             Ads.GetAds();
-            Assert.Equal("loaded", Next());
+            Assert.Equal("loaded", Next(results));
             string adId = PlayerPrefs.GetString("adsTextureId");
             Assert.Equal(360, Ads.rawImage.texture.width);
             Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "image_" + adId + ".dat")));
@@ -78,7 +69,7 @@ namespace Game.Tests
             Assert.False(Ads.panel.activeSelf);
             Assert.Equal(PlayerPrefs.GetString("adsURL"), Application.openedUrls.Last());
             Assert.StartsWith("market://details?id=", Application.openedUrls.Last());
-            Assert.Equal("loaded", Next());
+            Assert.Equal("loaded", Next(results));
             Assert.Equal(1, view.Type);
             Assert.InRange(view.ViewingTime, 2500, 2600);
             Assert.NotEqual(adId, PlayerPrefs.GetString("adsTextureId"));
@@ -87,7 +78,7 @@ namespace Game.Tests
             EngineLoop.Step();
             view = Logs().Last();
             Ads.CloseAds();
-            Assert.Equal("loaded", Next());
+            Assert.Equal("loaded", Next(results));
             Assert.Equal(0, view.Type);
         }
 
@@ -99,7 +90,7 @@ namespace Game.Tests
             Ads.ShowAds();
             Ads.ClickAds();
             Assert.Equal(Ads.urlDefaultAndroid, Application.openedUrls.Last());
-            Assert.Equal("loaded", Next());
+            Assert.Equal("loaded", Next(results));
             string storeUrl = PlayerPrefs.GetString("adsURL");
 
             StartDevice(Application.persistentDataPath, "Splash");
@@ -109,7 +100,7 @@ namespace Game.Tests
             Ads.ShowAds();
             Ads.ClickAds();
             Assert.Equal(storeUrl, Application.openedUrls.Last());
-            Assert.Equal("loaded", Next());
+            Assert.Equal("loaded", Next(results));
         }
 
         [Fact]
@@ -117,8 +108,8 @@ namespace Game.Tests
         {
             SDKManager.instance.configLoader.apiKey = "unknown-key";
             Ads.GetAds();
-            Assert.Equal("failed Invalid API key", Next());
-            Assert.Equal("loaded", Next());
+            Assert.Equal("failed Invalid API key", Next(results));
+            Assert.Equal("loaded", Next(results));
             Assert.Same(Ads.spriteAdsDefault.texture, Ads.rawImage.texture);
         }
 
@@ -138,17 +129,17 @@ namespace Game.Tests
             string page = web.url;
             web.url = page.Replace("faq", "missing");
             Care.ViewFAQ();
-            Assert.Equal("faq failed 404 Not Found", Next());
+            Assert.Equal("faq failed 404 Not Found", Next(results));
             Assert.False(web.shown || web.gameObject.activeSelf);
 
             web.url = page;
             Care.ViewFAQ();
-            Assert.Equal("faq loaded", Next());
+            Assert.Equal("faq loaded", Next(results));
             Assert.True(web.shown && web.gameObject.activeSelf);
 
             Input.PressKey(KeyCode.Escape);
             EngineLoop.Step();
-            Assert.Equal("faq closed", Next());
+            Assert.Equal("faq closed", Next(results));
             Assert.False(web.shown || web.gameObject.activeSelf);
             Care.ViewFAQ();
             Assert.True(web.shown);
@@ -157,7 +148,7 @@ namespace Game.Tests
             try
             {
                 Care.ViewFAQ();
-                Assert.Equal("faq failed Out of connection", Next());
+                Assert.Equal("faq failed Out of connection", Next(results));
             }
             finally
             {
@@ -192,7 +183,7 @@ namespace Game.Tests
             Ads.ShowAds();
             Ads.ClickAds();
             results.Clear();
-            Assert.Equal("loaded", Next());
+            Assert.Equal("loaded", Next(results));
             Assert.Null(Assert.Single(Logs().Skip(before)).Type);
         }
     }

@@ -39,19 +39,10 @@ namespace Game.Tests
 
         private static string Level(object data) => data == null ? "null" : JObject.FromObject(data)["level_max"]?.ToString();
 
-        private string Next()
-        {
-            EngineLoop.RunUntil(() => results.Count > 0);
-            Assert.NotEmpty(results);
-            string first = results[0];
-            results.RemoveAt(0);
-            return first;
-        }
-
         private long SignIn(string key, bool isRefresh = true)
         {
             Auth.AuthenticateAccount(AuthenticationProvider.GOOGLE, key, isRefresh);
-            string answer = Next();
+            string answer = Next(results);
             Assert.StartsWith("signed in ", answer);
             return long.Parse(answer.Substring("signed in ".Length));
         }
@@ -81,19 +72,19 @@ namespace Game.Tests
             results.Clear();
 
             Auth.AuthenticateAccount(AuthenticationProvider.GOOGLE, "");
-            Assert.StartsWith("sign-in failed 2", Next());
+            Assert.StartsWith("sign-in failed 2", Next(results));
         }
 
         [Fact]
         public void LinkedKeySignsInAsTheSameUser()
         {
             Auth.LinkAccount(AuthenticationProvider.GOOGLE, Key());
-            Assert.Equal("link failed 400 You have to login before link account", Next());
+            Assert.Equal("link failed 400 You have to login before link account", Next(results));
 
             long user = SignIn(Key());
             string other = Key();
             Auth.LinkAccount(AuthenticationProvider.GOOGLE, other);
-            Assert.Equal("linked", Next());
+            Assert.Equal("linked", Next(results));
             Assert.Equal(user, SignIn(other));
         }
 
@@ -102,62 +93,62 @@ namespace Game.Tests
         {
             long user = SignIn(Key());
             Auth.GetAccountLinkCode();
-            string code = Next().Substring("code ".Length);
+            string code = Next(results).Substring("code ".Length);
 
             StartDevice(NewSaveFolder(), "SdkTest");
             Listen();
             Auth.AuthenticateAccountLinkCode(AuthenticationProvider.GOOGLE, Key(), "WRONG");
-            Assert.StartsWith("code sign-in failed 5", Next());
+            Assert.StartsWith("code sign-in failed 5", Next(results));
             Auth.AuthenticateAccountLinkCode(AuthenticationProvider.GOOGLE, Key(), code);
-            Assert.Equal("signed in by code " + user, Next());
+            Assert.Equal("signed in by code " + user, Next(results));
         }
 
         [Fact]
         public void CloudSaveSyncsDevicesAndSettlesConflicts()
         {
             PlayerData.LoadPlayerData();
-            Assert.Equal("loaded 1 null", Next());
+            Assert.Equal("loaded 1 null", Next(results));
             PlayerData.SavePlayerData(new PlayerDataTest { LevelMax = 1 });
-            Assert.Equal("saved 1", Next());
+            Assert.Equal("saved 1", Next(results));
 
             string key = Key(), deviceA = Application.persistentDataPath, deviceB = NewSaveFolder();
             SignIn(key);
             PlayerData.Initialize();
             PlayerData.SavePlayerData(new PlayerDataTest { LevelMax = 1 });
-            Assert.Equal("saved 0", Next());
+            Assert.Equal("saved 0", Next(results));
 
             OnDevice(deviceB, key);
             PlayerData.LoadPlayerData();
-            Assert.Equal("loaded 0 1", Next());
+            Assert.Equal("loaded 0 1", Next(results));
             PlayerData.SavePlayerData(new PlayerDataTest { LevelMax = 2 });
-            Assert.Equal("saved 0", Next());
+            Assert.Equal("saved 0", Next(results));
 
             OnDevice(deviceA, key);
             Server.GameServer.Stop();
             PlayerData.SavePlayerData(new PlayerDataTest { LevelMax = 3 });
-            Assert.Equal("saved 408", Next());
+            Assert.Equal("saved 408", Next(results));
             Server.GameServer.Start();
             PlayerData.LoadPlayerData();
-            Assert.Equal("conflict 3 2", Next());
+            Assert.Equal("conflict 3 2", Next(results));
             PlayerData.ResolveConflict(DataId.REMOTE);
             PlayerData.LoadPlayerData();
-            Assert.Equal("loaded 0 2", Next());
+            Assert.Equal("loaded 0 2", Next(results));
 
             OnDevice(deviceB, key);
             PlayerData.SavePlayerData(new PlayerDataTest { LevelMax = 4 });
-            Assert.Equal("saved 0", Next());
+            Assert.Equal("saved 0", Next(results));
             OnDevice(deviceA, key);
             Server.GameServer.Stop();
             PlayerData.SavePlayerData(new PlayerDataTest { LevelMax = 5 });
-            Assert.Equal("saved 408", Next());
+            Assert.Equal("saved 408", Next(results));
             Server.GameServer.Start();
             PlayerData.LoadPlayerData();
-            Assert.Equal("conflict 5 4", Next());
+            Assert.Equal("conflict 5 4", Next(results));
             PlayerData.ResolveConflict(DataId.LOCAL);
             EngineLoop.Step();
             OnDevice(deviceB, key);
             PlayerData.LoadPlayerData();
-            Assert.Equal("loaded 0 5", Next());
+            Assert.Equal("loaded 0 5", Next(results));
         }
 
         [Fact]
@@ -206,7 +197,7 @@ namespace Game.Tests
             Assert.Same(v2, chosen);
             Assert.False(resolver.ResolveData(v1, v2, out chosen));
             manager.SavePlayerData(new PlayerDataTest());
-            Assert.Equal("saved 0", Next());
+            Assert.Equal("saved 0", Next(results));
             Assert.True(resolver.ResolveData(v1, v2, out chosen));
             Assert.Same(v2, chosen);
         }

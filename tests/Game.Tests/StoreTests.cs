@@ -28,14 +28,6 @@ namespace Game.Tests
             base.Dispose();
         }
 
-        /// <summary>Loads that scene; a first start counts as closed just now (no new day, no energy).</summary>
-        protected static void Load(string scene)
-        {
-            if (!PlayerPrefs.HasKey("quitTime")) PlayerPrefs.SetFloat("quitTime", DateTimeUtil.GetNistTimeInMilliseconds());
-            EngineLoop.LoadScene(scene);
-            EngineLoop.Step();
-        }
-
         /// <summary>Starts at the Splash and runs until the Lobby shows and the store has started.</summary>
         protected static MenuEventListener Start()
         {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -35,6 +36,24 @@ namespace Game.Tests
             Application.persistentDataPath = saveFolder;
             EngineLoop.LoadScene(scene);
             EngineLoop.Step();
+        }
+
+        /// <summary>Loads that scene; a first start counts as closed just now (no new day, no energy).</summary>
+        protected static void Load(string scene)
+        {
+            if (!PlayerPrefs.HasKey("quitTime")) PlayerPrefs.SetFloat("quitTime", DateTimeUtil.GetNistTimeInMilliseconds());
+            EngineLoop.LoadScene(scene);
+            EngineLoop.Step();
+        }
+
+        /// <summary>Waits until that list has an entry, and takes out the first.</summary>
+        protected static string Next(List<string> got)
+        {
+            EngineLoop.RunUntil(() => got.Count > 0);
+            Assert.NotEmpty(got);
+            string first = got[0];
+            got.RemoveAt(0);
+            return first;
         }
 
         /// <summary>Writes the settings to disk and reads them back, as a restart does.</summary>
