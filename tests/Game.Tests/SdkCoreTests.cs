@@ -123,13 +123,7 @@ namespace Game.Tests
             PlayerData.SavePlayerData(new PlayerDataTest { LevelMax = 2 });
             Assert.Equal("saved 0", Next(results));
 
-            OnDevice(deviceA, key);
-            Server.GameServer.Stop();
-            PlayerData.SavePlayerData(new PlayerDataTest { LevelMax = 3 });
-            Assert.Equal("saved 408", Next(results));
-            Server.GameServer.Start();
-            PlayerData.LoadPlayerData();
-            Assert.Equal("conflict 3 2", Next(results));
+            SaveOfflineOnA(3, 2);
             PlayerData.ResolveConflict(DataId.REMOTE);
             PlayerData.LoadPlayerData();
             Assert.Equal("loaded 0 2", Next(results));
@@ -137,18 +131,24 @@ namespace Game.Tests
             OnDevice(deviceB, key);
             PlayerData.SavePlayerData(new PlayerDataTest { LevelMax = 4 });
             Assert.Equal("saved 0", Next(results));
-            OnDevice(deviceA, key);
-            Server.GameServer.Stop();
-            PlayerData.SavePlayerData(new PlayerDataTest { LevelMax = 5 });
-            Assert.Equal("saved 408", Next(results));
-            Server.GameServer.Start();
-            PlayerData.LoadPlayerData();
-            Assert.Equal("conflict 5 4", Next(results));
+            SaveOfflineOnA(5, 4);
             PlayerData.ResolveConflict(DataId.LOCAL);
             EngineLoop.Step();
             OnDevice(deviceB, key);
             PlayerData.LoadPlayerData();
             Assert.Equal("loaded 0 5", Next(results));
+
+            // Device A saves that level with the server stopped; its next load meets the server's copy.
+            void SaveOfflineOnA(int level, int remote)
+            {
+                OnDevice(deviceA, key);
+                Server.GameServer.Stop();
+                PlayerData.SavePlayerData(new PlayerDataTest { LevelMax = level });
+                Assert.Equal("saved 408", Next(results));
+                Server.GameServer.Start();
+                PlayerData.LoadPlayerData();
+                Assert.Equal("conflict " + level + " " + remote, Next(results));
+            }
         }
 
         [Fact]
