@@ -16,7 +16,7 @@ namespace Game.Tests
 {
     public class AdsTests : TestEngine
     {
-        private const string Images = "http://203.0.113.10:8080/ads/images/";
+        private const string Images = SdkManagerConstants.SERVER_SANDBOX_URL + "ads/images/";
         private const string Orbit = "com.example.orbitrescue";
         private readonly List<string> events = new List<string>();
 
