@@ -93,12 +93,16 @@ namespace Host
 
             if ((int)Constants.currentLevel == 1)
             {
-                BuildTutorial(screen.RightCanvas.transform, ally);
+                BuildTutorial(screen, ally);
             }
         }
 
-        /// <summary>The scripted first battle's manager and overlays, all hidden until their stage.</summary>
-        private static void BuildTutorial(Transform rightCanvas, GameObject ally)
+        /// <summary>
+        /// The scripted first battle's manager and overlays, all hidden until their stage. A tap on a
+        /// pause's overlay resumes, and the skip button ends the tutorial; the win's overlay is not under
+        /// GroupPopup, which the win hides.
+        /// </summary>
+        private static void BuildTutorial(GamePlayEventListener screen, GameObject ally)
         {
             var tutorial = new GameObject("Tutorial").AddComponent<TutorialManager>();
             GameObject Part(string name, Transform parent, bool active = false)
@@ -114,7 +118,14 @@ namespace Host
             tutorial.groupPopup = groupPopup;
             tutorial.hand = new[] { Part("Hand0", groupHand.transform), Part("Hand1", groupHand.transform) };
             tutorial.bgBlack = new GameObject[6];
-            for (int i = 0; i < 6; i++) tutorial.bgBlack[i] = Part("BgBlack" + i, groupPopup.transform);
+            for (int i = 0; i < 5; i++)
+            {
+                int index = i;
+                tutorial.bgBlack[i] = Part("BgBlack" + i, groupPopup.transform);
+                tutorial.bgBlack[i].AddComponent<Button>().onClick.AddListener(() => screen.ClickBgBlack(index));
+            }
+            tutorial.bgBlack[5] = Part("BgBlack5", tutorial.transform);
+            screen.btnSkipTutorial.onClick.AddListener(screen.ClickSkipTutorial);
             tutorial.effGood = new GameObject[5];
             for (int i = 0; i < 5; i++)
             {
@@ -125,7 +136,7 @@ namespace Host
             tutorial.support = Part("Support", tutorial.transform);
             tutorial.shield = Part("Shield", tutorial.transform);
             tutorial.aiSupport = ally;
-            tutorial.panelRight = Part("PanelRight", rightCanvas);
+            tutorial.panelRight = Part("PanelRight", screen.RightCanvas.transform);
             tutorial.buttonRocket = Part("ButtonRocket", tutorial.panelRight.transform, true);
             tutorial.buttonSupport = Part("ButtonSupport", tutorial.panelRight.transform, true);
             tutorial.buttonShield = Part("ButtonShield", tutorial.panelRight.transform, true);

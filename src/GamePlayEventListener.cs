@@ -18,4 +18,37 @@ public class GamePlayEventListener : MonoBehaviour
     {
         instance = this;
     }
+
+    /// <summary>
+    /// A tap on the overlay of a pause of the first battle (TutorialManager.bgBlack[index], 0 to 4)
+    /// resumes: the overlay and the hand hide, time runs again, and TutorialManager moves on to its
+    /// next stage, which starts when its wave comes. The last pause's overlay ends the tutorial.
+    /// </summary>
+    public void ClickBgBlack(int index)
+    {
+        TutorialManager tutorial = TutorialManager.instance;
+        tutorial.bgBlack[index].SetActive(false);
+        foreach (GameObject hand in tutorial.hand)
+        {
+            hand.SetActive(false);
+        }
+        Time.timeScale = 1;
+        Constants.isTutorialPause = false;
+        tutorial.step++;
+        tutorial.isNext = false;
+        if (index == 4)
+        {
+            ClickSkipTutorial();
+        }
+    }
+
+    /// <summary>
+    /// Ends the first battle: no stage starts again, and TutorialManager plays its win.
+    /// </summary>
+    public void ClickSkipTutorial()
+    {
+        Constants.isTutorialPause = false;
+        TutorialManager.instance.isNext = true;
+        TutorialManager.instance.isDone = true;
+    }
 }

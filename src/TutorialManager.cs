@@ -6,6 +6,7 @@ using UnityEngine;
 /// Scripted first battle. Update polls the wave number and starts one timed coroutine per stage,
 /// and each coroutine freezes time and shows an overlay. isNext latches after every start. Nothing
 /// in this class clears it, so the next stage waits until another script sets it false.
+/// Each stage also waits for its step, so one whose wave still runs when isNext clears does not start again.
 /// </summary>
 public class TutorialManager : MonoBehaviour {
     public static TutorialManager instance;
@@ -67,20 +68,20 @@ public class TutorialManager : MonoBehaviour {
         }
         if(WaveManager.instance != null)
         {
-            if(WaveManager.instance.numberWave == 1 && !isNext)
+            if(step == 2 && WaveManager.instance.numberWave == 1 && !isNext)
             {
                 effGood[0].SetActive(true);
                 StartCoroutine(WaitStep2());
                 isNext = true;
             }
-            if(WaveManager.instance.numberWave == 4 && !isNext)
+            if(step == 3 && WaveManager.instance.numberWave == 4 && !isNext)
             {
                 support.SetActive(false);
                 effGood[1].SetActive(true);
                 StartCoroutine(WaitStep3());
                 isNext = true;
             }
-            if(WaveManager.instance.numberWave == 9 && !isNext)
+            if(step == 4 && WaveManager.instance.numberWave == 9 && !isNext)
             {
                 effGood[4].SetActive(true);
                 support.SetActive(false);

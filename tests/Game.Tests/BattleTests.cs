@@ -2,6 +2,7 @@ using System.Linq;
 using ALLATRO.Sdk.SecurityHelper;
 using Spine.Unity;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -73,7 +74,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void FirstBattlePausesAtItsStagesThenWins()
+        public void FirstBattlePausesAtItsStagesTapsResumeItAndTheLastOrTheSkipWins()
         {
             Constants.won = false;
             LoadBattle(1);
@@ -81,12 +82,16 @@ namespace Game.Tests
             var tutorial = TutorialManager.instance;
             var plane = MyPlaneController.instance;
             var waves = WaveManager.instance;
-            void Tap(int step)
+            void Tap(string name)
             {
-                tutorial.step = step;
-                tutorial.isNext = false;
-                Constants.isTutorialPause = false;
-                Time.timeScale = 1;
+                GameObject.Find(name).GetComponent<Button>().onClick.Invoke();
+                EngineLoop.Step();
+            }
+            void Resume(int overlay)
+            {
+                Tap("BgBlack" + overlay);
+                Assert.True(Time.timeScale == 1 && !Constants.isTutorialPause);
+                Assert.False(tutorial.bgBlack[overlay].activeSelf || tutorial.hand.Any(h => h.activeSelf));
             }
             Assert.True(tutorial.goldWave.activeSelf);
             Assert.Equal(1, PlayerPrefs.GetInt("DoneTutorial", 0));
@@ -97,7 +102,7 @@ namespace Game.Tests
             EngineLoop.Run(10);
             Assert.Equal(0, waves.numberWave);
 
-            Tap(2);
+            Resume(0);
             Assert.True(EngineLoop.RunUntil(() => waves.numberWave == 1));
             EngineLoop.Step();
             Assert.True(tutorial.effGood[0].activeSelf);
@@ -106,7 +111,7 @@ namespace Game.Tests
             Assert.True(tutorial.aiSupport.activeSelf && tutorial.bgBlack[1].activeSelf);
             Assert.Equal(4, plane.level);
 
-            Tap(3);
+            Resume(1);
             Assert.True(EngineLoop.RunUntil(() => waves.numberWave == 4, 20));
             EngineLoop.Step();
             Assert.True(tutorial.effGood[1].activeSelf);
@@ -115,10 +120,11 @@ namespace Game.Tests
             Assert.True(tutorial.panelRight.activeSelf && tutorial.hand[1].activeSelf && tutorial.bgBlack[2].activeSelf);
             Assert.False(tutorial.buttonSupport.activeSelf || tutorial.buttonShield.activeSelf);
 
-            // Cleared while wave 4 still runs, isNext would start stage 3 again: resume, then clear it in wave 5.
-            Time.timeScale = 1;
-            Assert.True(EngineLoop.RunUntil(() => waves.numberWave == 5, 20));
-            Tap(4);
+            // Resumed while wave 4 still runs, stage 3 does not start again.
+            Resume(2);
+            Assert.Equal(4, waves.numberWave);
+            EngineLoop.Run(3.1f);
+            Assert.Equal(1, Time.timeScale);
             plane.isFire = plane.fireRocket = true;
             Assert.True(EngineLoop.RunUntil(() => waves.numberWave == 9, 60));
             EngineLoop.Step();
@@ -128,17 +134,26 @@ namespace Game.Tests
             Assert.True(tutorial.buttonSupport.activeSelf && tutorial.bgBlack[4].activeSelf);
             Assert.Equal(8, plane.level);
 
-            tutorial.isDone = true;
-            EngineLoop.Step();
-            Assert.Equal(1, Time.timeScale);
+            Resume(4);
             Assert.False(tutorial.groupPopup.activeSelf || tutorial.groupHand.activeSelf);
             Assert.False(GamePlayEventListener.instance.RightCanvas.activeSelf || GamePlayEventListener.instance.btnSkipTutorial.gameObject.activeSelf);
-            Assert.True(plane.isFire && tutorial.bgBlack[5].activeSelf);
+            Assert.True(plane.isFire && tutorial.bgBlack[5].activeInHierarchy);
             EngineLoop.Run(4.1f);
             Assert.False(plane.isFire);
             Assert.False(Constants.won);
             EngineLoop.Run(1);
             Assert.True(Constants.won);
+
+            // The skip button, here before stage 2 has started, wins too, and no later stage pauses the game.
+            Constants.won = false;
+            LoadBattle(1);
+            EngineLoop.Step();
+            EngineLoop.Run(3.6f);
+            Tap("BgBlack0");
+            Tap("BtnSkipTutorial");
+            Assert.True(Time.timeScale == 1 && TutorialManager.instance.bgBlack[5].activeInHierarchy);
+            EngineLoop.Run(30);
+            Assert.True(Constants.won && Time.timeScale == 1);
         }
 
         [Fact]
