@@ -45,7 +45,7 @@ public static class Constants
     public static RewardedAdsType TypeTabTop;
     public static bool isReduce10Percent;
     public static bool isTutorialPause;
-    public static bool won { get; set; }
+    public static bool won;
     public static bool isFire;
 
     /// <summary>
