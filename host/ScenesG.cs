@@ -50,6 +50,8 @@ namespace Host
             select.btnFight = LobbyUi.Button("BtnFightLevel", select.transform, true).gameObject;
             select.txtEnergy = LobbyUi.Label("TxtEnergyLevel", select.transform);
             select.txtCounter = LobbyUi.Label("TxtCounterLevel", select.transform);
+            foreach (var lifted in new[] { select.level1, select.level3, select.level4, select.btnFight })
+                lifted.GetComponent<Button>().onClick.AddListener(select.ClickTutorial);
 
             menu.fight.onClick.AddListener(() =>
             {
@@ -113,6 +115,7 @@ namespace Host
             menu.upgrade = LobbyUi.Button("BtnUpgrade", t, true);
             menu.upgrade.onClick.AddListener(() => upgradePlane.SetActive(true));
             menu.fight = LobbyUi.Button("BtnFight", t, true);
+            menu.fight.onClick.AddListener(menu.ClickFight);
 
             menu.panelBox = LobbyUi.Panel("PanelBox", t, false);
             var box = menu.panelBox.transform;
@@ -125,6 +128,13 @@ namespace Host
             menu.btnCloseBox.GetComponent<Button>().onClick.AddListener(() => menu.panelBox.SetActive(false));
             menu.btnBox = LobbyUi.Button("BtnBox", t, true).gameObject;
             menu.btnBox.GetComponent<Button>().onClick.AddListener(menu.ClickBox);
+            // The buttons that a tutorial lifts lead on to its next step, after their own work.
+            foreach (var lifted in new[] { menu.btnInfo.gameObject, menu.tabMissile, menu.btnUpgradeItem, menu.btnCloseInfo })
+                lifted.GetComponent<Button>().onClick.AddListener(menu.ClickTutorialLevel3);
+            foreach (var lifted in new[] { menu.upgrade.gameObject, menu.btnUpgradeGold, menu.back.gameObject })
+                lifted.GetComponent<Button>().onClick.AddListener(menu.ClickTutorialLevel4);
+            foreach (var lifted in new[] { menu.btnOpenBoxFree, menu.btnAcceptBox, menu.btnOpenBoxFree2, menu.btnCloseBox })
+                lifted.GetComponent<Button>().onClick.AddListener(menu.ClickTutorialBox);
 
             var rank = BuildUpgradeRank(t);
             LobbyUi.Button("BtnRank", t).onClick.AddListener(() => rank.SetActive(true));

@@ -96,7 +96,59 @@ public class MenuEventListener : MonoBehaviour
     void Start()
     {
         UpdateText();
+        Constants.countSpin = Constants.GetCountSpin();
+        UpdateTextSpin();
         CheckActive();
+        StartCoroutine(StartTutorial());
+    }
+
+    /// <summary>
+    /// Waits a frame, as TutorialController sets instance in its Start, then shows the first step
+    /// of the tutorial that CheckTutorial raises.
+    /// </summary>
+    IEnumerator StartTutorial()
+    {
+        yield return null;
+        if (TutorialController.instance.CheckTutorial())
+        {
+            UITutorialController.instance.GetObjectTutorial();
+            TutorialController.instance.NextStep();
+        }
+    }
+
+    /// <summary>
+    /// The buttons that the item upgrade tutorial lifts on the menu, after their own work: its next
+    /// step. Each step method does nothing while its tutorial is not active.
+    /// </summary>
+    public void ClickTutorialLevel3()
+    {
+        TutorialController.instance.CheckTutorialLevel3();
+    }
+
+    /// <summary>
+    /// The buttons that the plane upgrade tutorial lifts on the menu: its next step.
+    /// </summary>
+    public void ClickTutorialLevel4()
+    {
+        TutorialController.instance.CheckTutorialLevel4();
+    }
+
+    /// <summary>
+    /// The chest panel's buttons that the chest tutorial lifts: its next step.
+    /// </summary>
+    public void ClickTutorialBox()
+    {
+        TutorialController.instance.CheckTutorialOpenBox();
+    }
+
+    /// <summary>
+    /// The fight button, before the level select shows: the upgrade tutorials' step that leaves
+    /// the menu. The level select then shows the step it owns.
+    /// </summary>
+    public void ClickFight()
+    {
+        TutorialController.instance.CheckTutorialLevel3();
+        TutorialController.instance.CheckTutorialLevel4();
     }
 
     void OnDisable()
@@ -155,6 +207,7 @@ public class MenuEventListener : MonoBehaviour
     public void ClickBox()
     {
         panelBox.SetActive(true);
+        TutorialController.instance.CheckTutorialOpenBox();
     }
 
     /// <summary>

@@ -26,6 +26,17 @@ public class SelectLevelControl : MonoBehaviour
     {
         instance = this;
         UpdateText();
+        // The active tutorial's objects here, and the step it shows here.
+        UITutorialController.instance.GetObjectTutorial();
+        TutorialController.instance.NextStep();
+    }
+
+    /// <summary>
+    /// A button that a tutorial lifts here (a level, fight): the next step.
+    /// </summary>
+    public void ClickTutorial()
+    {
+        TutorialController.instance.NextStep();
     }
 
     void OnDisable()

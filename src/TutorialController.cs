@@ -85,6 +85,18 @@ public class TutorialController : MonoBehaviour
     }
 
     /// <summary>
+    /// Shows the next step of the active tutorial, the one whose objects GetObjectTutorial fills
+    /// (the same order): the menu's start and the level select call it.
+    /// </summary>
+    public void NextStep()
+    {
+        if (isTutorialLevel3) CheckTutorialLevel3();
+        else if (isTutorialLevel4) CheckTutorialLevel4();
+        else if (isTutorialBox) CheckTutorialOpenBox();
+        else CheckTutorialFirst();
+    }
+
+    /// <summary>
     /// Upgrade-item tutorial in 9 steps. Steps 1-6 use menu objects, steps 7-8 use level select
     /// objects. Needs at least 7 stepTutorialLevel2 entries and 5 txtUpgradeItem entries.
     /// </summary>

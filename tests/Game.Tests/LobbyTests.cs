@@ -72,11 +72,11 @@ namespace Game.Tests
         {
             Constants.SetCountSpin(2);
             var menu = Lobby();
+            Assert.Equal("2", menu.txtSpin.text);
             Tap("BtnSpin");
             EngineLoop.Step();
             var wheel = SpinWheel.instance;
             Assert.Equal("2 TURN", menu.txtTurn.text);
-            Assert.Equal("2", menu.txtSpin.text);
             Assert.True(wheel.hand.activeSelf && wheel.popupClose.activeSelf);
             Assert.Equal("GET 1 TIMES SPIN EVERY 10 MINUTES", Dialog);
             Assert.False(menu.btnMarket.gameObject.activeSelf);
@@ -321,41 +321,43 @@ namespace Game.Tests
             var menu = Lobby();
             var tut = TutorialController.instance;
             var ui = UITutorialController.instance;
-            Assert.True(tut.CheckTutorial());
+            EngineLoop.Step();
             Assert.True(tut.isTutorialFirst);
-            ui.GetObjectTutorial();
             Assert.Same(menu.fight.gameObject, ui.btnFight3);
-
-            tut.CheckTutorialFirst();
             Assert.True(ui.panelDark.activeSelf && ui.stepTutorialFirst[0].activeSelf);
             Assert.Equal("Tutorial", Layer(menu.fight.gameObject));
             Assert.StartsWith("Greetings CAPTAIN!", ui.txtFirst[0].text);
 
-            menu.fight.onClick.Invoke();
+            Tap("BtnFight");
             Assert.Null(MenuEventListener.instance);
             var select = SelectLevelControl.instance;
-            ui.GetObjectTutorial();
             Assert.Same(select.level1, ui.btnLevel1);
-            tut.CheckTutorialFirst();
             Assert.Equal("Tutorial", Layer(select.level1));
             Assert.Equal("Select the TUTORIAL stage.\nYou'll get to learn the basic control here.", ui.txtFirst[1].text);
-            tut.CheckTutorialFirst();
+            Tap("Level1");
             Assert.Equal("Default", Layer(select.level1));
             Assert.Equal("Tutorial", Layer(select.btnFight));
             Assert.True(ui.stepTutorialFirst[2].activeSelf && !ui.stepTutorialFirst[1].activeSelf);
             Assert.Equal(0, PlayerPrefs.GetInt("TutorialFirst"));
-            tut.CheckTutorialFirst();
+            Tap("BtnFightLevel");
             Assert.Equal(1, PlayerPrefs.GetInt("TutorialFirst"));
             Assert.False(tut.isTutorialFirst || ui.panelDark.activeSelf);
+
+            // With one level completed, the chest tutorial starts by itself.
+            Constants.SetLevelCompleted(1);
+            Lobby();
+            EngineLoop.Step();
+            Assert.True(ui.stepTutorialBox[0].activeSelf);
+            Tap("BtnBox");
+            Assert.True(ui.stepTutorialBox[1].activeSelf && !ui.stepTutorialBox[0].activeSelf);
         }
 
-        /// <summary>Runs a tutorial's steps; its key is saved from step saveAt on.</summary>
-        private static void Steps(Action step, string key, int saveAt, int last, Action<int> before)
+        /// <summary>Runs a tutorial's steps, each by hand unless tapped(i) has shown it; its key is saved from step saveAt on.</summary>
+        private static void Steps(Action step, string key, int saveAt, int last, Func<int, bool> tapped)
         {
             for (int i = 1; i <= last; i++)
             {
-                before(i);
-                step();
+                if (!tapped(i)) step();
                 Assert.Equal(i >= saveAt ? 1 : 0, PlayerPrefs.GetInt(key));
             }
         }
@@ -371,7 +373,7 @@ namespace Game.Tests
             Constants.SetLevelCompleted(1);
             Assert.True(tut.CheckTutorial() && tut.isTutorialBox);
             ui.GetObjectTutorial();
-            Steps(tut.CheckTutorialOpenBox, "TutorialOpenBox", 2, 7, i => { });
+            Steps(tut.CheckTutorialOpenBox, "TutorialOpenBox", 2, 7, i => false);
             Assert.True(DailyRewardController.instance.popupDailyOffer.activeSelf);
             Assert.Equal("Cloud", Layer(menu.btnCloseBox));
 
@@ -381,13 +383,11 @@ namespace Game.Tests
             Steps(tut.CheckTutorialLevel3, "TutorialLevel3", 4, 9, i =>
             {
                 if (i == 4) Tap(menu.btnUpgradeItem);
-                if (i == 7)
-                {
-                    Assert.False(UIUpgradeItem.instance.gameObject.activeSelf);
-                    menu.fight.onClick.Invoke();
-                    ui.GetObjectTutorial();
-                }
+                // Fight shows step 6, and the level select its step 7.
+                if (i == 6) menu.fight.onClick.Invoke();
+                if (i == 7) Assert.False(UIUpgradeItem.instance.gameObject.activeSelf);
                 if (i == 9) Assert.Equal("Tutorial", Layer(SelectLevelControl.instance.btnFight));
+                return i == 4 || i == 6 || i == 7;
             });
             Assert.Equal("Default", Layer(SelectLevelControl.instance.level3));
 
@@ -398,11 +398,8 @@ namespace Game.Tests
             Steps(tut.CheckTutorialLevel4, "TutorialLevel4", 3, 8, i =>
             {
                 if (i == 3) Assert.Equal("Tutorial", Layer(menu.btnUpgradeGold));
-                if (i == 6)
-                {
-                    menu.fight.onClick.Invoke();
-                    ui.GetObjectTutorial();
-                }
+                if (i == 5) menu.fight.onClick.Invoke();
+                return i == 5 || i == 6;
             });
             Assert.Equal("Tutorial", Layer(SelectLevelControl.instance.btnFight));
             Assert.False(tut.isTutorialLevel4 || ui.panelDark.activeSelf);
