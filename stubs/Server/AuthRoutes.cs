@@ -1,4 +1,5 @@
-// Stand-in for the studio API's sign-in routes: users, provider keys, tokens and link codes, in memory.
+// Stand-in for the studio API's sign-in routes: users, provider keys, tokens and link codes, kept in
+// the server's state (GameServer.State).
 using System;
 using System.Collections.Generic;
 using Microsoft.AspNetCore.Builder;
@@ -9,11 +10,10 @@ namespace Server
     public static class AuthRoutes
     {
         private const int TokenLifetime = 3600;
-        private static readonly object gate = new object();
-        private static readonly Dictionary<string, long> userOfKey = new Dictionary<string, long>();
-        private static readonly Dictionary<string, long> userOfToken = new Dictionary<string, long>();
-        private static readonly Dictionary<string, long> userOfCode = new Dictionary<string, long>();
-        private static long lastUserId;
+        private static readonly object gate = GameServer.Gate;
+        private static Dictionary<string, long> userOfKey => GameServer.state.userOfKey;
+        private static Dictionary<string, long> userOfToken => GameServer.state.userOfToken;
+        private static Dictionary<string, long> userOfCode => GameServer.state.userOfCode;
 
         public static void Map(WebApplication app)
         {
@@ -24,7 +24,7 @@ namespace Server
                 lock (gate)
                 {
                     string account = request.Query["provider"] + ":" + key;
-                    if (!userOfKey.TryGetValue(account, out var userId)) userOfKey[account] = userId = ++lastUserId;
+                    if (!userOfKey.TryGetValue(account, out var userId)) userOfKey[account] = userId = ++GameServer.state.lastUserId;
                     return Results.Json(new { code = 0, data = NewToken(userId) });
                 }
             });
@@ -39,6 +39,7 @@ namespace Server
                     if (userOfKey.TryGetValue(account, out var owner) && owner != userId)
                         return Fail(3, "This account is already linked to another user");
                     userOfKey[account] = userId;
+                    GameServer.Save();
                     return Results.Json(new { code = 0 });
                 }
             });
@@ -50,6 +51,7 @@ namespace Server
                     if (userId == 0) return Results.Text("Invalid token", statusCode: 401);
                     string code = Guid.NewGuid().ToString("N").Substring(0, 8).ToUpperInvariant();
                     userOfCode[code] = userId;
+                    GameServer.Save();
                     return Results.Json(new { code, expires_in = 300 });
                 }
             });
@@ -81,6 +83,7 @@ namespace Server
         {
             string token = Guid.NewGuid().ToString("N");
             userOfToken[token] = userId;
+            GameServer.Save();
             return new { token, expires_in = TokenLifetime, user_id = userId };
         }
     }

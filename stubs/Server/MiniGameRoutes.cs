@@ -1,6 +1,6 @@
-// Stand-in for the mini-game SDK's ad server, in memory: house ads per OS and orientation for the
-// registered app keys (each call answers the next ad in turn), their images (blank placeholder
-// PNGs), the view, click and close logs, and the customer-care FAQ page.
+// Stand-in for the mini-game SDK's ad server: house ads per OS and orientation for the registered
+// app keys (each call answers the next ad in turn), their images (blank placeholder PNGs), the view,
+// click and close logs (kept in the server's state, GameServer.State), and the customer-care FAQ page.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -34,12 +34,12 @@ namespace Server
         private static readonly string[] games = { "com.example.puzzlequest", "com.example.turbodrift" };
 
         private static readonly Dictionary<string, int> turns = new Dictionary<string, int>();
-        private static readonly List<AdLog> logs = new List<AdLog>();
+        private static List<AdLog> logs => GameServer.state.adLogs;
 
         /// <summary>The logs kept so far, oldest first.</summary>
         public static AdLog[] Logs()
         {
-            lock (logs) return logs.ToArray();
+            lock (GameServer.Gate) return logs.ToArray();
         }
 
         public static void Map(WebApplication app)
@@ -75,19 +75,21 @@ namespace Server
                 if (!KeyIsValid(request)) return Fail("Invalid API key", 401);
                 var log = JsonNode.Parse(await new StreamReader(request.Body).ReadToEndAsync());
                 string id = (string)log["Id"];
-                lock (logs)
+                lock (GameServer.Gate)
                 {
                     if (string.IsNullOrEmpty(id))
                     {
                         // A view: a new log, whose id is answered as a JSON string.
                         var view = new AdLog { Id = Guid.NewGuid().ToString("N"), AdsId = (string)log["AdsId"], ApplicationId = (string)log["ApplicationId"], UserOS = (int?)log["UserOS"] };
                         logs.Add(view);
+                        GameServer.Save();
                         return Results.Json(view.Id);
                     }
                     var viewed = logs.FirstOrDefault(l => l.Id == id);
                     if (viewed == null) return Fail("Unknown log id", 404);
                     viewed.Type = (int?)log["Type"];
                     viewed.ViewingTime = (int)log["ViewingTime"];
+                    GameServer.Save();
                     return Results.Json(viewed.Id);
                 }
             });

@@ -1,4 +1,5 @@
-// Stand-in for the studio API's cloud save: one snapshot per user and player, in memory.
+// Stand-in for the studio API's cloud save: one snapshot per user and player, kept in the server's
+// state (GameServer.State).
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Json.Nodes;
@@ -9,7 +10,7 @@ namespace Server
 {
     public static class PlayerRoutes
     {
-        private static readonly Dictionary<string, string> snapshots = new Dictionary<string, string>();
+        private static Dictionary<string, string> snapshots => GameServer.state.snapshots;
 
         public static void Map(WebApplication app)
         {
@@ -17,7 +18,7 @@ namespace Server
             {
                 long userId = AuthRoutes.UserOf(request);
                 if (userId == 0) return Results.Text("Invalid token", statusCode: 401);
-                lock (snapshots)
+                lock (GameServer.Gate)
                 {
                     snapshots.TryGetValue(userId + ":" + request.Query["player_id"], out var snapshot);
                     return Results.Json(new { code = 0, data = snapshot == null ? (JsonNode)"" : JsonNode.Parse(snapshot) });
@@ -38,7 +39,11 @@ namespace Server
                     return AuthRoutes.Fail(6, "The snapshot is not JSON");
                 }
                 if ((long?)snapshot?["user_id"] != userId) return AuthRoutes.Fail(7, "The snapshot belongs to another user");
-                lock (snapshots) snapshots[userId + ":" + (int?)snapshot["player_id"]] = body;
+                lock (GameServer.Gate)
+                {
+                    snapshots[userId + ":" + (int?)snapshot["player_id"]] = body;
+                    GameServer.Save();
+                }
                 return Results.Json(new { code = 0 });
             });
         }
