@@ -17,6 +17,7 @@ namespace Host
         {
             EngineLoop.RegisterScene("Splash", BuildSplash);
             EngineLoop.RegisterScene("SdkTest", BuildSdkTest);
+            EngineLoop.RegisterScene("PlayerDataTest", BuildPlayerDataTest);
             EngineLoop.RegisterScene("Lobby", BuildLobby);
             EngineLoop.RegisterScene("Battle", BuildBattle);
         }
@@ -34,12 +35,17 @@ namespace Host
             new GameObject("Main Camera").AddComponent<Camera>();
             BuildSdk();
             AddTrackingTest();
-            // Both harnesses register the one sign-in listener; AuthenticationTest starts last, so it
-            // keeps it. After a sign-in, `PlayerDataManager.Initialize` starts the cloud save.
+            new GameObject("AuthenticationTest").AddComponent<AuthenticationTest>();
+        }
+
+        /// <summary>The cloud-save harness on its own, as it registers the one sign-in listener.</summary>
+        private static void BuildPlayerDataTest()
+        {
+            new GameObject("Main Camera").AddComponent<Camera>();
+            BuildSdk();
             var playerDataTest = new GameObject("PlayerDataManagerTest").AddComponent<PlayerDataManagerTest>();
             playerDataTest.providerKey = "1000";
             playerDataTest.testLevel = 1;
-            new GameObject("AuthenticationTest").AddComponent<AuthenticationTest>();
         }
 
         /// <summary>
