@@ -1,7 +1,8 @@
 // Replacement of the BestHTTP library (no registry serves it): the members the scripts call, over
 // System.Net.Http.HttpClient, which honours HttpClient.DefaultProxy. The request runs in the
 // background; its callback runs on the engine's main thread at the start of the next frame, in the
-// order the requests were sent.
+// order the requests were sent. With no network (Application.internetReachability) it fails (Error);
+// with no answer within its Timeout it times out (TimedOut), and the engine's frame waits that long.
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -54,7 +55,7 @@ namespace BestHTTP
             var running = Run();
             EngineLoop.WaitFor(running);
             // Callbacks run in the order the requests were sent.
-            EngineLoop.RunOnMainThread(() => callback?.Invoke(this, running.IsCompleted ? running.Result : null));
+            EngineLoop.RunOnMainThread(() => callback?.Invoke(this, running.Result));
             return this;
         }
 
@@ -63,6 +64,8 @@ namespace BestHTTP
             HTTPResponse response = null;
             try
             {
+                if (Application.internetReachability == NetworkReachability.NotReachable)
+                    throw new HttpRequestException("The Internet connection appears to be offline.");
                 using (var client = new HttpClient(new HttpClientHandler { Proxy = HttpClient.DefaultProxy, UseProxy = true }) { Timeout = Timeout })
                 using (var message = new HttpRequestMessage(new HttpMethod(method.ToString().ToUpperInvariant()), Uri))
                 {

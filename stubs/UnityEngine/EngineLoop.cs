@@ -46,8 +46,8 @@ namespace UnityEngine
                 running = background.ToArray();
                 background.Clear();
             }
-            // Requests in flight reach their server before the new start; their answers are dropped.
-            Task.WaitAll(running, TimeSpan.FromSeconds(30));
+            // Requests in flight reach their server (or time out) before the new start; their answers are dropped.
+            Task.WaitAll(running);
             pendingLoad = null;
             activeScene = null;
             Time.Reset();
@@ -147,8 +147,8 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Background work (a request in flight) that the next frame waits for, up to 30 s of real
-        /// time, so that its answer reaches the main thread on that frame.
+        /// Background work (a request in flight) that the next frame waits for, until it ends (a
+        /// request ends by its own timeout), so that its answer reaches the main thread on that frame.
         /// </summary>
         public static void WaitFor(Task task)
         {
@@ -169,7 +169,7 @@ namespace UnityEngine
                 running = background.ToArray();
                 background.Clear();
             }
-            Task.WaitAll(running, TimeSpan.FromSeconds(30));
+            Task.WaitAll(running);
             Action[] due;
             lock (mainThread)
             {
