@@ -101,7 +101,9 @@ namespace UnityEngine
                     values = new Dictionary<string, object>();
                     if (File.Exists(FilePath))
                     {
-                        var stored = JsonConvert.DeserializeObject<Dictionary<string, object>>(File.ReadAllText(FilePath));
+                        // Strings come back as written, even those that look like a date.
+                        var stored = JsonConvert.DeserializeObject<Dictionary<string, object>>(File.ReadAllText(FilePath),
+                            new JsonSerializerSettings { DateParseHandling = DateParseHandling.None });
                         foreach (var pair in stored)
                             values[pair.Key] = pair.Value is double d ? (float)d : pair.Value is long l ? (int)l : pair.Value;
                     }
