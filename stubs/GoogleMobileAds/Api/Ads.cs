@@ -1,7 +1,8 @@
 // Stand-in for the Google Mobile Ads service (an ad network): banner, interstitial, rewarded video
 // and native express ads. A request loads a blank ad on the next frame (OnAdLoaded); Show raises
 // opening, the reward (rewarded video) and closed at once, and the ad is then used up. Nothing is
-// drawn. A test makes the next load of an interstitial or a rewarded video fail with failNextLoad.
+// drawn; a banner logs when it is shown (once loaded) and hidden. A test makes the next load of an
+// interstitial or a rewarded video fail with failNextLoad.
 using System;
 using UnityEngine;
 
@@ -20,12 +21,18 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request)
         {
-            EngineLoop.RunOnMainThread(() => OnAdLoaded?.Invoke(this, EventArgs.Empty));
+            EngineLoop.RunOnMainThread(() =>
+            {
+                // As the ad network does, a loaded banner is shown.
+                Debug.Log("Banner shown");
+                OnAdLoaded?.Invoke(this, EventArgs.Empty);
+            });
         }
 
-        /// <summary>Nothing is drawn.</summary>
+        /// <summary>Nothing is drawn; it logs.</summary>
         public void Hide()
         {
+            Debug.Log("Banner hidden");
         }
     }
 
