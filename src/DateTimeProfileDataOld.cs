@@ -1,8 +1,9 @@
 using UnityEngine;
+using System.Globalization;
 
 /// <summary>
-/// Holds a date setting, kept as plain text in memory and stored as its encrypted ToString text
-/// under encryptedTag.
+/// Holds a date setting, kept as plain text in memory and stored as its encrypted invariant-culture
+/// round-trip text under encryptedTag.
 /// </summary>
 public class DateTimeProfileDataOld : BaseProfileDataTypeOld<System.DateTime>
 {
@@ -67,7 +68,7 @@ public class DateTimeProfileDataOld : BaseProfileDataTypeOld<System.DateTime>
         // Any failure while decrypting or parsing falls back to defaultValue.
         try
         {
-            return System.DateTime.Parse(ProfileManagerOld.DataEncryption.Decrypt(PlayerPrefs.GetString(encryptedTag)));
+            return System.DateTime.Parse(ProfileManagerOld.DataEncryption.Decrypt(PlayerPrefs.GetString(encryptedTag)), CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
         }
         catch
         {
@@ -77,9 +78,9 @@ public class DateTimeProfileDataOld : BaseProfileDataTypeOld<System.DateTime>
 
     protected override void saveToPlayerPrefs(System.DateTime value)
     {
-        // Stored with the current culture's date format; reading it back uses the current culture
-        // too.
-        PlayerPrefs.SetString(encryptedTag, ProfileManagerOld.DataEncryption.Encrypt(value.ToString()));
+        // Stored in the round-trip form ("o"), which keeps the ticks and the kind whatever the
+        // device's culture; reading also takes the invariant culture's general form.
+        PlayerPrefs.SetString(encryptedTag, ProfileManagerOld.DataEncryption.Encrypt(value.ToString("o", CultureInfo.InvariantCulture)));
     }
     #endregion
 }

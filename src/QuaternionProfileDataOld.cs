@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 /// <summary>
 /// Holds a rotation, stored encrypted as the text "x,y,z,w".
@@ -69,17 +70,17 @@ public class QuaternionProfileDataOld : BaseProfileDataTypeOld<Quaternion>
             // A missing comma makes IndexOf return -1, so Substring throws and the default is
             // used.
             int end = valueString.IndexOf(',');
-            float x = float.Parse(valueString.Substring(start, end - start));
+            float x = float.Parse(valueString.Substring(start, end - start), CultureInfo.InvariantCulture);
             start = end;
             end = valueString.IndexOf(',', start + 1);
-            float y = float.Parse(valueString.Substring(start + 1, end - start - 1));
+            float y = float.Parse(valueString.Substring(start + 1, end - start - 1), CultureInfo.InvariantCulture);
             start = end;
             end = valueString.IndexOf(',', start + 1);
-            float z = float.Parse(valueString.Substring(start + 1, end - start - 1));
+            float z = float.Parse(valueString.Substring(start + 1, end - start - 1), CultureInfo.InvariantCulture);
             start = end;
             // w is everything after the third comma up to the end of the text.
             end = valueString.Length;
-            float w = float.Parse(valueString.Substring(start + 1, end - start - 1));
+            float w = float.Parse(valueString.Substring(start + 1, end - start - 1), CultureInfo.InvariantCulture);
             return new Quaternion(x, y, z, w);
         }
         catch
@@ -91,7 +92,7 @@ public class QuaternionProfileDataOld : BaseProfileDataTypeOld<Quaternion>
     protected override void saveToPlayerPrefs(Quaternion value)
     {
         // Writes the four components joined by commas, in the order the reader expects.
-        PlayerPrefs.SetString(encryptedTag, ProfileManagerOld.DataEncryption.Encrypt(value.x + "," + value.y + "," + value.z + "," + value.w));
+        PlayerPrefs.SetString(encryptedTag, ProfileManagerOld.DataEncryption.Encrypt(value.x.ToString(CultureInfo.InvariantCulture) + "," + value.y.ToString(CultureInfo.InvariantCulture) + "," + value.z.ToString(CultureInfo.InvariantCulture) + "," + value.w.ToString(CultureInfo.InvariantCulture)));
     }
     #endregion
 }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 /// <summary>
 /// Holds a rectangle, stored encrypted as the text "x,y,width,height".
@@ -69,16 +70,16 @@ public class RectProfileDataOld : BaseProfileDataTypeOld<Rect>
             // Without a comma, IndexOf returns -1 and Substring throws, so the default is
             // returned.
             int end = valueString.IndexOf(',');
-            float x = float.Parse(valueString.Substring(start, end - start));
+            float x = float.Parse(valueString.Substring(start, end - start), CultureInfo.InvariantCulture);
             start = end;
             end = valueString.IndexOf(',', start + 1);
-            float y = float.Parse(valueString.Substring(start + 1, end - start - 1));
+            float y = float.Parse(valueString.Substring(start + 1, end - start - 1), CultureInfo.InvariantCulture);
             start = end;
             end = valueString.IndexOf(',', start + 1);
-            float width = float.Parse(valueString.Substring(start + 1, end - start - 1));
+            float width = float.Parse(valueString.Substring(start + 1, end - start - 1), CultureInfo.InvariantCulture);
             start = end;
             end = valueString.Length;
-            float height = float.Parse(valueString.Substring(start + 1, end - start - 1));
+            float height = float.Parse(valueString.Substring(start + 1, end - start - 1), CultureInfo.InvariantCulture);
             return new Rect(x, y, width, height);
         }
         catch
@@ -90,7 +91,7 @@ public class RectProfileDataOld : BaseProfileDataTypeOld<Rect>
     protected override void saveToPlayerPrefs(Rect value)
     {
         // The field order must match the parser: x, y, width, height.
-        PlayerPrefs.SetString(encryptedTag, ProfileManagerOld.DataEncryption.Encrypt(value.x + "," + value.y + "," + value.width + "," + value.height));
+        PlayerPrefs.SetString(encryptedTag, ProfileManagerOld.DataEncryption.Encrypt(value.x.ToString(CultureInfo.InvariantCulture) + "," + value.y.ToString(CultureInfo.InvariantCulture) + "," + value.width.ToString(CultureInfo.InvariantCulture) + "," + value.height.ToString(CultureInfo.InvariantCulture)));
     }
     #endregion
 }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 /// <summary>
 /// Holds a two-component vector, stored encrypted as the text "x,y".
@@ -68,10 +69,10 @@ public class Vector2ProfileDataOld : BaseProfileDataTypeOld<Vector2>
             // If there is no comma, IndexOf gives -1 and Substring throws, so the default is
             // returned.
             int end = valueString.IndexOf(',');
-            float x = float.Parse(valueString.Substring(start, end - start));
+            float x = float.Parse(valueString.Substring(start, end - start), CultureInfo.InvariantCulture);
             start = end;
             end = valueString.Length;
-            float y = float.Parse(valueString.Substring(start + 1, end - start - 1));
+            float y = float.Parse(valueString.Substring(start + 1, end - start - 1), CultureInfo.InvariantCulture);
             return new Vector2(x, y);
         }
         catch
@@ -83,7 +84,7 @@ public class Vector2ProfileDataOld : BaseProfileDataTypeOld<Vector2>
     protected override void saveToPlayerPrefs(Vector2 value)
     {
         // The reader splits on the first comma only, so x and y must be written in this order.
-        PlayerPrefs.SetString(encryptedTag, ProfileManagerOld.DataEncryption.Encrypt(value.x + "," + value.y));
+        PlayerPrefs.SetString(encryptedTag, ProfileManagerOld.DataEncryption.Encrypt(value.x.ToString(CultureInfo.InvariantCulture) + "," + value.y.ToString(CultureInfo.InvariantCulture)));
     }
     #endregion
 }

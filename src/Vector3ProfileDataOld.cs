@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 /// <summary>
 /// Holds a three-component vector, stored encrypted as the text "x,y,z".
@@ -69,13 +70,13 @@ public class Vector3ProfileDataOld : BaseProfileDataTypeOld<Vector3>
             // A missing comma makes IndexOf return -1 and Substring throw, which selects the
             // default.
             int end = valueString.IndexOf(',');
-            float x = float.Parse(valueString.Substring(start, end - start));
+            float x = float.Parse(valueString.Substring(start, end - start), CultureInfo.InvariantCulture);
             start = end;
             end = valueString.IndexOf(',', start + 1);
-            float y = float.Parse(valueString.Substring(start + 1, end - start - 1));
+            float y = float.Parse(valueString.Substring(start + 1, end - start - 1), CultureInfo.InvariantCulture);
             start = end;
             end = valueString.Length;
-            float z = float.Parse(valueString.Substring(start + 1, end - start - 1));
+            float z = float.Parse(valueString.Substring(start + 1, end - start - 1), CultureInfo.InvariantCulture);
             return new Vector3(x, y, z);
         }
         catch
@@ -87,7 +88,7 @@ public class Vector3ProfileDataOld : BaseProfileDataTypeOld<Vector3>
     protected override void saveToPlayerPrefs(Vector3 value)
     {
         // Components are joined by commas in x, y, z order to match the reader.
-        PlayerPrefs.SetString(encryptedTag, ProfileManagerOld.DataEncryption.Encrypt(value.x + "," + value.y + "," + value.z));
+        PlayerPrefs.SetString(encryptedTag, ProfileManagerOld.DataEncryption.Encrypt(value.x.ToString(CultureInfo.InvariantCulture) + "," + value.y.ToString(CultureInfo.InvariantCulture) + "," + value.z.ToString(CultureInfo.InvariantCulture)));
     }
     #endregion
 }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 /// <summary>
 /// Holds a four-component vector, stored encrypted as the text "x,y,z,w".
@@ -68,16 +69,16 @@ public class Vector4ProfileDataOld : BaseProfileDataTypeOld<Vector4>
             // If fewer than three commas are present, IndexOf gives -1 and Substring throws, which
             // selects the default.
             int end = valueString.IndexOf(',');
-            float x = float.Parse(valueString.Substring(start, end - start));
+            float x = float.Parse(valueString.Substring(start, end - start), CultureInfo.InvariantCulture);
             start = end;
             end = valueString.IndexOf(',', start + 1);
-            float y = float.Parse(valueString.Substring(start + 1, end - start - 1));
+            float y = float.Parse(valueString.Substring(start + 1, end - start - 1), CultureInfo.InvariantCulture);
             start = end;
             end = valueString.IndexOf(',', start + 1);
-            float z = float.Parse(valueString.Substring(start + 1, end - start - 1));
+            float z = float.Parse(valueString.Substring(start + 1, end - start - 1), CultureInfo.InvariantCulture);
             start = end;
             end = valueString.Length;
-            float w = float.Parse(valueString.Substring(start + 1, end - start - 1));
+            float w = float.Parse(valueString.Substring(start + 1, end - start - 1), CultureInfo.InvariantCulture);
             return new Vector4(x, y, z, w);
         }
         catch
@@ -89,7 +90,7 @@ public class Vector4ProfileDataOld : BaseProfileDataTypeOld<Vector4>
     protected override void saveToPlayerPrefs(Vector4 value)
     {
         // Writes x, y, z and w in the order the parser reads them.
-        PlayerPrefs.SetString(encryptedTag, ProfileManagerOld.DataEncryption.Encrypt(value.x + "," + value.y + "," + value.z + "," + value.w));
+        PlayerPrefs.SetString(encryptedTag, ProfileManagerOld.DataEncryption.Encrypt(value.x.ToString(CultureInfo.InvariantCulture) + "," + value.y.ToString(CultureInfo.InvariantCulture) + "," + value.z.ToString(CultureInfo.InvariantCulture) + "," + value.w.ToString(CultureInfo.InvariantCulture)));
     }
     #endregion
 }

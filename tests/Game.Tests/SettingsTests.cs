@@ -97,6 +97,37 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void LegacySettingsReadBackAfterTheCultureChanges()
+        {
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            try
+            {
+                ProfileManagerOld.init();
+                var when = new DateTime(2026, 12, 3, 10, 30, 0, 250);
+                System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+                new DateTimeProfileDataOld("dt", DateTime.MinValue).setValue(when);
+                System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+                new Vector2ProfileDataOld("v2", Vector2.zero).setValue(new Vector2(1.5f, 2.25f));
+                new Vector3ProfileDataOld("v3", Vector3.zero).setValue(new Vector3(1.5f, 2.25f, -3.5f));
+                new Vector4ProfileDataOld("v4", Vector4.zero).setValue(new Vector4(1.5f, 2.25f, -3.5f, 4.75f));
+                new QuaternionProfileDataOld("q", Quaternion.identity).setValue(new Quaternion(0.5f, 1.5f, 2.5f, 3.5f));
+                new RectProfileDataOld("r", new Rect()).setValue(new Rect(0.5f, 1.5f, 2.5f, 3.5f));
+                Restart();
+
+                Assert.Equal(when, (DateTime)new DateTimeProfileDataOld("dt", DateTime.MinValue));
+                Assert.Equal(new Vector2(1.5f, 2.25f), (Vector2)new Vector2ProfileDataOld("v2", Vector2.zero));
+                Assert.Equal(new Vector3(1.5f, 2.25f, -3.5f), (Vector3)new Vector3ProfileDataOld("v3", Vector3.zero));
+                Assert.Equal(new Vector4(1.5f, 2.25f, -3.5f, 4.75f), (Vector4)new Vector4ProfileDataOld("v4", Vector4.zero));
+                Assert.Equal(new Quaternion(0.5f, 1.5f, 2.5f, 3.5f), (Quaternion)new QuaternionProfileDataOld("q", Quaternion.identity));
+                Assert.Equal(new Rect(0.5f, 1.5f, 2.5f, 3.5f), (Rect)new RectProfileDataOld("r", new Rect()));
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
         public void LegacySettingsFallBackOnBadTextAndIgnoreHighBits()
         {
             ProfileManagerOld.init();
