@@ -170,7 +170,7 @@ public class PlayGameServiceManager : Singleton<PlayGameServiceManager>
 			SavedGameMetadataUpdate updatedMetadata =
 				new SavedGameMetadataUpdate.Builder()
 					.WithUpdatedPlayedTime(
-						TimeSpan.FromMinutes(game.TotalTimePlayed.Minutes+1))
+						TimeSpan.FromMinutes(game.TotalTimePlayed.TotalMinutes+1))
 						.WithUpdatedDescription("Saved at: " + DateTime.Now)
 						.Build();
 			ISavedGameClient savedGameClient = GooglePlayGames.PlayGamesPlatform.Instance.SavedGame;
@@ -289,10 +289,13 @@ public class PlayGameServiceManager : Singleton<PlayGameServiceManager>
 				saveData.starLevel [i] = Constants.GetLevelStar (i);
 			}
 			
-			// The snapshot is always stored under "MySaveGame", the same name LoadGame opens.
-			ReadSaveGame("MySaveGame",readCallback);
-			
-			WriteSaveGame(currentGame,SaveData.ToBytes(saveData),writeCallback);
+			// The snapshot is always stored under "MySaveGame", the same name LoadGame opens, and
+			// written once the open has given its metadata.
+			ReadSaveGame("MySaveGame", (SavedGameRequestStatus status, ISavedGameMetadata game) => {
+				readCallback(status, game);
+				if (status == SavedGameRequestStatus.Success)
+					WriteSaveGame(currentGame,SaveData.ToBytes(saveData),writeCallback);
+			});
 			
 		}
 	}
@@ -399,6 +402,11 @@ public class PlayGameServiceManager : Singleton<PlayGameServiceManager>
 
 		void CheckYoutubeSubscriptionCallback(HTTPRequest request, HTTPResponse response)
 		{
+			// No response comes when the request fails at network level or times out.
+			if (response == null) {
+				Debug.Log ("CheckYoutubeSubscriptionCallback : " + request.State);
+				return;
+			}
 			Debug.Log ("CheckYoutubeSubscriptionCallback : " + response.IsSuccess + " : Message : " + 
 				response.Message + "StatusCode: " + response.StatusCode + "Data: " + response.Data);
 		}

@@ -30,6 +30,12 @@ namespace Game.Tests
             PlayGames.GetAllSavedGames((status, list) => games = list);
             Assert.Contains(games, game => game.Filename == "MySaveGame");
             Assert.Equal(1, PlayerPrefs.GetInt("LoadSaveGame"));
+
+            // Each save adds a minute to the whole played time, past the hour too.
+            var played = games.Single(game => game.Filename == "MySaveGame").TotalTimePlayed;
+            for (int i = 0; i < 60; i++) PlayGames.SaveGame();
+            PlayGames.GetAllSavedGames((status, list) => games = list);
+            Assert.Equal(played + System.TimeSpan.FromMinutes(60), games.Single(game => game.Filename == "MySaveGame").TotalTimePlayed);
         }
 
         /// <summary>Every value that the saved game holds.</summary>
