@@ -77,7 +77,7 @@ public class GoogleMobileAdsDemoScript : Singleton<GoogleMobileAdsDemoScript>
         // Register for ad events.
         this.bannerView.OnAdLoaded += this.HandleAdLoaded;
         this.bannerView.OnAdFailedToLoad += this.HandleAdFailedToLoad;
-        this.bannerView.OnAdLoaded += this.HandleAdOpened;
+        this.bannerView.OnAdOpening += this.HandleAdOpened;
         this.bannerView.OnAdClosed += this.HandleAdClosed;
         this.bannerView.OnAdLeavingApplication += this.HandleAdLeftApplication;
         // Load a banner ad.
@@ -383,9 +383,8 @@ public class GoogleMobileAdsDemoScript : Singleton<GoogleMobileAdsDemoScript>
 		string type = args.Type;
 		int amount = (int)args.Amount;
 
-		// MenuEventListener.instance is read before any branch, so a reward with no menu listener
-		// throws here.
-		if ((MenuEventListener.instance.isWatchVideo && Constants.TypeTabTop == RewardedAdsType.SPACE)) {
+		// There is no menu listener during gameplay; the reward then follows the tab alone.
+		if ((MenuEventListener.instance != null && MenuEventListener.instance.isWatchVideo && Constants.TypeTabTop == RewardedAdsType.SPACE)) {
 			Constants.SetLockPlane(1,1);
 		} else if (Constants.TypeTabTop == RewardedAdsType.SPIN) {
 			Constants.countSpin ++;
@@ -422,7 +421,7 @@ public class GoogleMobileAdsDemoScript : Singleton<GoogleMobileAdsDemoScript>
 	{
 		yield return new WaitForSeconds(1f);
 
-		if ((MenuEventListener.instance.isWatchVideo && Constants.TypeTabTop == RewardedAdsType.SPACE)) {
+		if ((MenuEventListener.instance != null && MenuEventListener.instance.isWatchVideo && Constants.TypeTabTop == RewardedAdsType.SPACE)) {
 			MenuEventListener.instance.CheckActive();
 			MenuEventListener.instance.txtNotiLock.text = "Unlock successful !"; 
 			MenuEventListener.instance.txtNotiLock.color = new Color (247f, 255f, 0f, 1f);

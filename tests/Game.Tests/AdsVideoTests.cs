@@ -104,6 +104,16 @@ namespace Game.Tests
             Assert.True(Constants.isReduce10Percent && UIListItem.instance.reduce10.activeSelf);
             Assert.Equal("270", UIListItem.instance.txtCost[0].text);
             Assert.False(RecommendControl.instance.btnVideo.activeSelf);
+
+            // In a battle there is no menu listener; the reward still follows the tab.
+            Constants.currentLevel = (LEVEL)17;
+            Load("Battle");
+            Assert.True(EngineLoop.RunUntil(RewardBasedVideoAd.Instance.IsLoaded, 1));
+            Constants.TypeTabTop = RewardedAdsType.ENERGY_ENOUGH;
+            int energy = Constants.GetEnergy();
+            Ads.ShowRewardBasedVideo();
+            EngineLoop.Run(1.1f);
+            Assert.Equal((energy + 10, "Receive 10 energies successful!"), (Constants.GetEnergy(), Dialog));
         }
     }
 }
