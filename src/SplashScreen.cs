@@ -40,6 +40,11 @@ public class SplashScreen : MonoBehaviour
 
     IEnumerator Loading()
     {
+        // A failed ad request and the two second wait may both get here; the Lobby loads once.
+        if (async != null)
+        {
+            yield break;
+        }
         async = SceneManager.LoadSceneAsync(SCENE);
         yield return async;
     }

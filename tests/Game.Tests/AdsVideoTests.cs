@@ -29,6 +29,8 @@ namespace Game.Tests
             InterstitialAd.failNextLoad = true;
             Load("Splash");
             Assert.True(EngineLoop.RunUntil(() => EngineLoop.activeScene == "Lobby", 0.1f));
+            EngineLoop.Run(2.5f);
+            Assert.True(Time.timeSinceLevelLoad > 2.4f);
         }
 
         [Fact]
