@@ -41,7 +41,7 @@ public class StringProfileDataOld : BaseProfileDataTypeOld<string>
 
     public override string ToString()
     {
-        return data.ToString();
+        return data;
     }
 
     protected override void load(string defaultValue)
