@@ -373,6 +373,7 @@ public class SpinWheel : MonoBehaviour
         }
         Constants.SetCountSpin(Constants.countSpin);
         UpdateText();
+        SetAngleSelectItem();
         isRotate = true;
         blackSpin.SetActive(true);
         popupOkStart.SetActive(false);

@@ -99,6 +99,13 @@ namespace Game.Tests
             Assert.Equal("15 ENERGIES RECEIVED !", Dialog);
             Assert.False(menu.isClick || wheel.disableButton.activeSelf);
 
+            // The popup's OK starts a new spin, to a new prize.
+            NextRandomIn(0f, 0.108f);
+            wheel.ClickOkStart();
+            Assert.True(EngineLoop.RunUntil(() => !wheel.isRotate, 30));
+            AssertLandedOn(1, wheel.spinControl.transform.localEulerAngles.z);
+            Assert.Equal("200 GOLD RECEIVED !", Dialog);
+
             wheel.SpinCancel();
             Assert.False(menu.luckyWheel.activeSelf || wheel.gameObject.activeSelf || menu.isShowSpin);
             Assert.True(menu.btnMarket.gameObject.activeSelf && menu.itemShop.gameObject.activeSelf && menu.showCanvas.activeSelf);
