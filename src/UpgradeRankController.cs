@@ -162,6 +162,8 @@ public class UpgradeRankController : MonoBehaviour
             }
 
             txtUpgrade.text = "UNLOCK";
+            be.SetActive(false);
+            btnBuyCard.gameObject.SetActive(true);
             btnUpgrade.gameObject.SetActive(true);
             // The unlock button keeps the "enough" sprite whatever the card count, because
             // clicking it goes to the purchase flow.

@@ -229,14 +229,21 @@ namespace Game.Tests
             Constants.SetCardCollectPlane(0, 20);
             Constants.SetLevelRankPlane(2, 1);
             Constants.SetCardCollectPlane(2, 20);
+            Constants.SetLockPlane(1, 1);
+            Constants.SetLevelRankPlane(1, 4);
             Lobby();
             Tap("BtnRank");
             var rank = UpgradeRankController.instance;
             Assert.Equal("<color=red>20</color>/30", rank.txtNumberCard.text);
             rank.btnClose.onClick.Invoke();
+            Constants.currentPlane = new SecuredInt(2);
+            Tap("BtnRank");
+            Assert.True(rank.be.activeSelf && !rank.btnBuyCard.gameObject.activeSelf);
+            rank.btnClose.onClick.Invoke();
             Constants.currentPlane = new SecuredInt(3);
             Tap("BtnRank");
             Assert.Equal("20/10", rank.txtNumberCard.text);
+            Assert.True(!rank.be.activeSelf && rank.btnBuyCard.gameObject.activeSelf);
         }
 
         [Fact]
