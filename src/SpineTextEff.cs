@@ -22,6 +22,7 @@ public class SpineTextEff : MonoBehaviour
     public void SetInfo(Vector3 pos)
     {
         transform.position = pos;
+        gameObject.SetActive(false);
         gameObject.SetActive(true);
     }
 }
