@@ -18,6 +18,11 @@ public class StarCollect : MonoBehaviour {
         StartCoroutine(Wait());
     }
 
+    private void OnDisable()
+    {
+        cameraX.orthographicSize = 4f;
+    }
+
     IEnumerator Wait()
     {
         cameraX.orthographicSize = 3.9f;
