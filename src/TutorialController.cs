@@ -348,7 +348,7 @@ public class TutorialController : MonoBehaviour
                     UITutorialController.instance.stepTutorialFirst[0].SetActive(true);
                     break;
                 case 2:
-                    UITutorialController.instance.btnFight3.GetComponent<Canvas>().sortingLayerName = "Default";
+                    UITutorialController.instance.btnFight3.GetComponent<Canvas>().sortingLayerName = "Setting";
                     UITutorialController.instance.btnLevel1.GetComponent<Canvas>().sortingLayerName = "Tutorial";
                     UITutorialController.instance.txtFirst[1].text = strTutFirst2;
                     UITutorialController.instance.stepTutorialFirst[0].SetActive(false);
