@@ -175,6 +175,9 @@ public class PlayerPrefController : Singleton<PlayerPrefController>
 			SaveMissionToPlayerPrefs();
 			PlayerPrefs.SetFloat("quitTime",  DateTimeUtil.GetNistTimeInMilliseconds());
 			DataManager.Instance.SaveData ();
+		} else if(Constants.GetPushTime() == 1){
+			LocalNotification.CancelAllNotifications();
+			Constants.SetPushTime(0);
 		}
 		Constants.SetTimeX2Coin(Constants.currentTimeX2Coin);
 		PlayerPrefs.SetString ("TimeSaveX2Coin", DateTime.Now.Ticks.ToString ());

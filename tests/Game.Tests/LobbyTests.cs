@@ -99,6 +99,13 @@ namespace Game.Tests
             Assert.Equal("15 ENERGIES RECEIVED !", Dialog);
             Assert.False(menu.isClick || wheel.disableButton.activeSelf);
 
+            // The popup's OK starts a new spin, to a new prize.
+            NextRandomIn(0f, 0.108f);
+            wheel.ClickOkStart();
+            Assert.True(EngineLoop.RunUntil(() => !wheel.isRotate, 30));
+            AssertLandedOn(1, wheel.spinControl.transform.localEulerAngles.z);
+            Assert.Equal("200 GOLD RECEIVED !", Dialog);
+
             wheel.SpinCancel();
             Assert.False(menu.luckyWheel.activeSelf || wheel.gameObject.activeSelf || menu.isShowSpin);
             Assert.True(menu.btnMarket.gameObject.activeSelf && menu.itemShop.gameObject.activeSelf && menu.showCanvas.activeSelf);
@@ -222,14 +229,21 @@ namespace Game.Tests
             Constants.SetCardCollectPlane(0, 20);
             Constants.SetLevelRankPlane(2, 1);
             Constants.SetCardCollectPlane(2, 20);
+            Constants.SetLockPlane(1, 1);
+            Constants.SetLevelRankPlane(1, 4);
             Lobby();
             Tap("BtnRank");
             var rank = UpgradeRankController.instance;
             Assert.Equal("<color=red>20</color>/30", rank.txtNumberCard.text);
             rank.btnClose.onClick.Invoke();
+            Constants.currentPlane = new SecuredInt(2);
+            Tap("BtnRank");
+            Assert.True(rank.be.activeSelf && !rank.btnBuyCard.gameObject.activeSelf);
+            rank.btnClose.onClick.Invoke();
             Constants.currentPlane = new SecuredInt(3);
             Tap("BtnRank");
             Assert.Equal("20/10", rank.txtNumberCard.text);
+            Assert.True(!rank.be.activeSelf && rank.btnBuyCard.gameObject.activeSelf);
         }
 
         [Fact]
