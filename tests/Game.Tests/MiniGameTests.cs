@@ -104,6 +104,41 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void DefaultAdStandsInForACachedAdWithNoStoreUrlAndOpensTheOsUrl()
+        {
+            Application.platform = RuntimePlatform.IPhonePlayer;
+            Ads.urlDefaultIOS = "http://game-portal.example/ios";
+            PlayerPrefs.SetString("adsTextureId", "saved");
+            PlayerPrefs.SetString("adsURL", "");
+            Ads.ShowAds();
+            Ads.ClickAds();
+            Assert.Equal(Ads.urlDefaultIOS, Application.openedUrls.Last());
+        }
+
+        [Fact]
+        public void LogRequestsThatGetNoResponseThrowNothing()
+        {
+            var logged = new List<string>();
+            Application.LogCallback log = (text, stack, type) => logged.Add(text);
+            Application.logMessageReceived += log;
+            try
+            {
+                Ads.ShowAds();
+                EngineLoop.Step();
+                Application.internetReachability = NetworkReachability.NotReachable;
+                Ads.CloseAds();
+                Ads.ShowAds();
+                EngineLoop.Step();
+            }
+            finally
+            {
+                Application.logMessageReceived -= log;
+                Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            }
+            Assert.DoesNotContain(logged, text => text.Contains("NullReferenceException"));
+        }
+
+        [Fact]
         public void StatusFalseReachesTheLoadFailListener()
         {
             SDKManager.instance.configLoader.apiKey = "unknown-key";
@@ -117,7 +152,7 @@ namespace Game.Tests
         public void SendEmailEscapesAndAddsCcAndBccOnlyWhenGiven()
         {
             Care.SendEmail("care@game.example", "Help & more?", "My plane", "", "boss@game.example");
-            Assert.Equal("mailto:care%40game.example?subject=Help+%26+more%3F&body=My+plane&bcc=boss%40game.example", Application.openedUrls.Last());
+            Assert.Equal("mailto:care%40game.example?subject=Help%20%26%20more%3F&body=My%20plane&bcc=boss%40game.example", Application.openedUrls.Last());
             Care.SendEmail("a@game.example", "s", "b", "c@game.example");
             Assert.Equal("mailto:a%40game.example?subject=s&body=b&cc=c%40game.example", Application.openedUrls.Last());
         }

@@ -70,6 +70,8 @@ namespace com.miralio.sdkminigame
 
         void LoadAdsDone()
         {
+            if (rawImage.texture != null && rawImage.texture != textureAdsDefault && rawImage.texture != adsNow.textureAds)
+                Destroy(rawImage.texture);
             rawImage.texture = adsNow.textureAds;
             urlAds = adsNow.StoreURL;
             if (adsLoadDoneListener != null)
@@ -85,8 +87,8 @@ namespace com.miralio.sdkminigame
             }
             else
             {
-                // Refills adsNow from the cache or the default ad before trying again. The retry
-                // only ends once that leaves a non-empty StoreURL and a texture on rawImage.
+                // Refills adsNow from the cache or the default ad before trying again; the
+                // default ad stands in for a cached one with no StoreURL, so the retry shows.
                 LoadAdsWhenNoConnection();
                 ShowAds();
             }
@@ -99,12 +101,10 @@ namespace com.miralio.sdkminigame
 
         void LoadAdsWhenNoConnection()
         {
-            if (LoadLastTextureId().Equals(textureIdDefault))
+            if (LoadLastTextureId().Equals(textureIdDefault) || string.IsNullOrEmpty(LoadLastUrl()))
             {
                 adsNow.Id = textureIdDefault;
-                // The default ad always opens urlDefaultAndroid. urlDefaultIOS is not read
-                // anywhere in this class.
-                adsNow.StoreURL = urlDefaultAndroid;
+                adsNow.StoreURL = UtilSDK.CheckOS() == UtilSDK.OS.IOS ? urlDefaultIOS : urlDefaultAndroid;
                 adsNow.textureAds = textureAdsDefault;
                 LoadAdsDone();
             }
@@ -156,14 +156,14 @@ namespace com.miralio.sdkminigame
 
         void CallBackRequestViewAds(HTTPRequest req, HTTPResponse resp)
         {
-            if (resp.IsSuccess)
+            if (resp != null && resp.IsSuccess)
             {
                 Debug.Log("IsSuccess " +resp.DataAsText);
                 // The server answers with the log id as a JSON string, so the quotes are stripped
                 // before it is reused as Id in the click log.
                 idLog = resp.DataAsText.Replace("\"",string.Empty);
             }
-            else
+            else if (resp != null)
             {
                 Debug.Log("Fail " + resp.StatusCode + " - " + resp.Message + " - " + resp.DataAsText);
             }
@@ -201,11 +201,11 @@ namespace com.miralio.sdkminigame
 
         void CallBackRequestClick(HTTPRequest req, HTTPResponse resp)
         {
-            if (resp.IsSuccess)
+            if (resp != null && resp.IsSuccess)
             {
                 Debug.Log("IsSuccess " + resp.Data);
             }
-            else
+            else if (resp != null)
             {
                 Debug.Log("Fail " + resp.StatusCode + " - " + resp.Message + " - " + resp.DataAsText);
             }
@@ -303,8 +303,6 @@ namespace com.miralio.sdkminigame
         {
             switch (req.State)
             {
-                    // A Finished request that is not a success leaves adsNow and rawImage
-                    // unchanged and does not notify adsLoadFailListener.
                     case HTTPRequestStates.Finished:
                     if (resp.IsSuccess)
                     {
@@ -322,6 +320,9 @@ namespace com.miralio.sdkminigame
                     }
                     else
                     {
+                        if (adsLoadFailListener != null)
+                            adsLoadFailListener("Load image fail: " + resp.Message);
+                        LoadAdsWhenNoConnection();
                     }
                     break;
                     case HTTPRequestStates.Error:

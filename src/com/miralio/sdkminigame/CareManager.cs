@@ -55,12 +55,12 @@ namespace com.miralio.sdkminigame
         public void SendEmail(string receiver, string subject, string body, string cc = "", string bcc = "")
         {
             // Every part is URL-escaped so that characters such as & or ? inside the text cannot
-            // break the mailto query.
-            receiver = WWW.EscapeURL(receiver);
-            subject = WWW.EscapeURL(subject);
-            body = WWW.EscapeURL(body);
-            cc = WWW.EscapeURL(cc);
-            bcc = WWW.EscapeURL(bcc);
+            // break the mailto query; a space becomes %20, as mail clients read it.
+            receiver = System.Uri.EscapeDataString(receiver);
+            subject = System.Uri.EscapeDataString(subject);
+            body = System.Uri.EscapeDataString(body);
+            cc = System.Uri.EscapeDataString(cc);
+            bcc = System.Uri.EscapeDataString(bcc);
 
             StringBuilder mail = new StringBuilder("mailto:");
             mail.Append(receiver + "?");
