@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using ALLATRO.Sdk.Services.Ads;
 using ALLATRO.Sdk.Services.Interfaces;
 using ALLATRO.Sdk.Services.Manager;
@@ -133,6 +134,22 @@ namespace Game.Tests
             {
                 GameServer.Start();
             }
+        }
+
+        [Fact]
+        public void ListsLoadAfterARequestThatCouldNotGoOut()
+        {
+            var initialized = typeof(SdkManager).GetField("isInitialized", BindingFlags.NonPublic | BindingFlags.Static);
+            initialized.SetValue(null, false);
+            Bubbles.LoadBubbleAd(true);
+            MoreGames.LoadMoreGames(0, 0, true);
+            initialized.SetValue(null, true);
+            Assert.Equal(new[] { "failed 400", "failed 400" }, events);
+            events.Clear();
+            Bubbles.LoadBubbleAd(true);
+            MoreGames.LoadMoreGames(0, 0, true);
+            Assert.Equal("loaded", Next(events));
+            Assert.Equal("loaded", Next(events));
         }
 
         [Fact]

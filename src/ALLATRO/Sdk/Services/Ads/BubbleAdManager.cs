@@ -307,18 +307,18 @@ namespace ALLATRO.Sdk.Services.Ads {
 
 				isAdLoading = true;
 				HTTPRequest request = null;
-				// PrepareRequest failing leaves isAdLoading true, so later LoadBubbleAd calls
-				// return early.
 				if(SdkManager.Instance.PrepareRequest(urlParams.ToString(), HTTPMethods.Get, GetAdCallback, out request)) {
 					G2Logger.Log(request.Uri + "");
 					request.Send();
 				} else {
+					isAdLoading = false;
 					G2Logger.Log("400 Sdk manager is not initialized");
 					if (onFailedToLoad != null) {
 						onFailedToLoad(400, "Sdk manager is not initialized");
 					}
 				}
 			} catch (Exception e) {
+				isAdLoading = false;
 				G2Logger.Log("Exception " + e);
 				if (onFailedToLoad != null) {
 					onFailedToLoad(400, "Sdk manager is not initialized");

@@ -412,13 +412,14 @@ namespace ALLATRO.Sdk.Services.Ads {
                     sbPath.Append("&limit=" + limit);
                 }
                 G2Logger.Log(sbPath.ToString());
-                // Set before the request is sent. It is cleared in GetAdCallback, or by ResetAd
-                // when the panel closes or a game is clicked.
+                // Set before the request is sent. It is cleared when no request goes out, in
+                // GetAdCallback, or by ResetAd when the panel closes or a game is clicked.
                 isAdLoading = true;
                 BestHTTP.HTTPRequest request;
                 if (SdkManager.Instance.PrepareRequest(sbPath.ToString(), BestHTTP.HTTPMethods.Get, GetAdCallback, out request)) {
 					request.Send();
                 } else {
+                    isAdLoading = false;
                     G2Logger.Log("400 Sdk manager is not initialized");
                     if (onFailedToLoad != null) {
                         onFailedToLoad(400, "Sdk manager is not initialized");
@@ -426,6 +427,7 @@ namespace ALLATRO.Sdk.Services.Ads {
                 }
             }
             catch (Exception ex) {
+                isAdLoading = false;
                 G2Logger.Log(ex.ToString());
                 if (onFailedToLoad != null) {
                     onFailedToLoad(400, "Sdk manager is not initialized");
