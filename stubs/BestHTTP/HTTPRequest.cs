@@ -125,8 +125,12 @@ namespace BestHTTP
         {
             get
             {
-                var texture = new Texture2D(0, 0);
-                return texture.LoadImage(Data) ? texture : null;
+                // As BestHTTP on the engine: null only without data; a body that is no image gives
+                // the engine's 8x8 placeholder texture.
+                if (Data == null) return null;
+                var texture = new Texture2D(8, 8);
+                texture.LoadImage(Data);
+                return texture;
             }
         }
     }

@@ -77,6 +77,11 @@ namespace Game.Tests
 
             loader.GetImage("com.example.gone", Images + "com.example.gone_popup_1.png", AdEnums.ImageType.POPUP);
             Assert.Equal("com.example.gone failed", Next(events));
+            var icon = new GameObject("icon").AddComponent<Image>();
+            loader.GetImage("com.example.gone", Images + "com.example.gone_bubble.png", AdEnums.ImageType.BUBBLE, icon);
+            Assert.Equal(1, Served("image com.example.gone_bubble.png"));
+            Assert.Null(icon.sprite);
+            Assert.False(PlayerPrefs.HasKey("com.example.gone_popup") || PlayerPrefs.HasKey("com.example.gone_bubble"));
         }
 
         [Fact]

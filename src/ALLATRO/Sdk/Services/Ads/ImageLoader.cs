@@ -135,11 +135,13 @@ namespace ALLATRO.Sdk.Services.Ads
 
             try
             {
-                // A null response throws inside the inner try and is only logged.
+                // A null response or an error status throws inside the inner try and is only logged.
                 HTTPRequest request = new HTTPRequest(new Uri(url), (request1, response) =>
                 {
                     try
                     {
+                        if (!response.IsSuccess)
+                            throw new Exception("Image request failed: " + response.StatusCode + " " + response.Message);
                         Texture2D texture = response.DataAsTexture2D;
 
                         image.sprite = Sprite.Create(
@@ -179,6 +181,8 @@ namespace ALLATRO.Sdk.Services.Ads
                 {
                     try
                     {
+                        if (!response.IsSuccess)
+                            throw new Exception("Image request failed: " + response.StatusCode + " " + response.Message);
                         Texture2D texture = response.DataAsTexture2D;
 
                         Sprite image = Sprite.Create(
