@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -52,7 +53,7 @@ namespace Game.Tests
         }
 
         private static void AgeCache(string name) =>
-            PlayerPrefs.SetString("ALLATRO.Sdk.Services.Ads." + name + "_cache_time", DateTime.UtcNow.AddMinutes(-16).ToString());
+            PlayerPrefs.SetString("ALLATRO.Sdk.Services.Ads." + name + "_cache_time", DateTime.UtcNow.AddMinutes(-16).ToString("o"));
 
         [Fact]
         public void ImagesAreCachedByUrlAndFailuresReported()
@@ -248,14 +249,25 @@ namespace Game.Tests
         [Fact]
         public void ListsComeFromACacheYoungerThan15Minutes()
         {
-            Bubbles.LoadBubbleAd();
-            MoreGames.LoadMoreGames();
-            Assert.Equal(1, Served("bubble os=0"));
-            Assert.Equal(1, Served("moregames orientation=1 os=0"));
-            Bubbles.LoadBubbleAd();
-            MoreGames.LoadMoreGames();
-            Assert.Equal(1, Served("bubble os=0"));
-            Assert.Equal(1, Served("moregames orientation=1 os=0"));
+            // The lists are cached under one culture and read under another.
+            var culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("fa-IR");
+                Bubbles.LoadBubbleAd();
+                MoreGames.LoadMoreGames();
+                Assert.Equal(1, Served("bubble os=0"));
+                Assert.Equal(1, Served("moregames orientation=1 os=0"));
+                CultureInfo.CurrentCulture = new CultureInfo("en-US");
+                Bubbles.LoadBubbleAd();
+                MoreGames.LoadMoreGames();
+                Assert.Equal(1, Served("bubble os=0"));
+                Assert.Equal(1, Served("moregames orientation=1 os=0"));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
             AgeCache("BubbleAd");
             AgeCache("MoreGames");
             Bubbles.LoadBubbleAd();

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using BestHTTP;
 using ALLATRO.Sdk.Services.Interfaces;
@@ -240,9 +241,10 @@ namespace ALLATRO.Sdk.Services.Ads {
 			string bubbleLastTime = PlayerPrefs.GetString(BUBBLE_CACHE_TIME, null);
 			string bubbleCache = PlayerPrefs.GetString(BUBBLE_CACHE, null);
 			if (!string.IsNullOrEmpty(bubbleLastTime) && !string.IsNullOrEmpty(bubbleCache)) {
-				// Parsed with the current culture, matching how the time is written by
-				// DateTime.ToString on save.
-				DateTime lastTime = DateTime.Parse(bubbleLastTime);
+				// Written in the round-trip form "o" and read in it, whatever the culture; a time
+				// that does not read stays DateTime.MinValue, so the cache counts as expired.
+				DateTime lastTime;
+				DateTime.TryParseExact(bubbleLastTime, "o", CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out lastTime);
 				int valid = DateTime.Compare(lastTime.AddMinutes(BUBBLE_CACHE_TIMEOUT), DateTime.UtcNow);
 				if (valid > 0) {
 					ServerResponse<BubbleAdResponse> serverResponse = JsonConvert.DeserializeObject<ServerResponse<BubbleAdResponse>>(bubbleCache);
@@ -359,7 +361,7 @@ namespace ALLATRO.Sdk.Services.Ads {
 						} else {
 							// The raw text is stored so GetDataFromCache can parse it again with
 							// the same wrapper type.
-							PlayerPrefs.SetString(BUBBLE_CACHE_TIME, DateTime.UtcNow.ToString());
+							PlayerPrefs.SetString(BUBBLE_CACHE_TIME, DateTime.UtcNow.ToString("o"));
 							PlayerPrefs.SetString(BUBBLE_CACHE, resp.DataAsText);
 							TakeAdData(serverResponse.data);
 						}

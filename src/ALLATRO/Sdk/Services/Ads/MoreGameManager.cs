@@ -5,6 +5,7 @@ using Newtonsoft.Json;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using UnityEngine;
@@ -36,8 +37,8 @@ namespace ALLATRO.Sdk.Services.Ads {
         private DateTime startTime;
         private float journeyLength;
         /// <summary>
-        /// PlayerPrefs keys. The cache time is stored as DateTime.UtcNow.ToString() and read back
-        /// with DateTime.Parse, so both run under the same culture.
+        /// PlayerPrefs keys. The cache time is stored as DateTime.UtcNow in the round-trip form "o"
+        /// and read back in that form, whatever the device's culture.
         /// </summary>
         private const string MOREGAME_CACHE_TIME = "ALLATRO.Sdk.Services.Ads.MoreGames_cache_time";
         private const string MOREGAME_CACHE = "ALLATRO.Sdk.Services.Ads.MoreGames_cache";
@@ -349,7 +350,10 @@ namespace ALLATRO.Sdk.Services.Ads {
             string json = PlayerPrefs.GetString(MOREGAME_CACHE);
 
             if (!string.IsNullOrEmpty(cachedTime) && !string.IsNullOrEmpty(json)) {
-                DateTime theTime = DateTime.Parse(cachedTime);
+                DateTime theTime;
+                // A time that does not read in that form stays DateTime.MinValue, so the cache
+                // counts as expired.
+                DateTime.TryParseExact(cachedTime, "o", CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out theTime);
                 // The cache is valid for 15 minutes after the stored UTC write time.
                 int diff = DateTime.Compare(theTime.AddMinutes(15), DateTime.UtcNow);
                 if (diff > 0) {
@@ -473,7 +477,7 @@ namespace ALLATRO.Sdk.Services.Ads {
 					
                     // The raw body is cached, not the trimmed object, so a reload re-trims against
                     // the current slot count.
-                    PlayerPrefs.SetString(MOREGAME_CACHE_TIME, DateTime.UtcNow.ToString());
+                    PlayerPrefs.SetString(MOREGAME_CACHE_TIME, DateTime.UtcNow.ToString("o"));
                     PlayerPrefs.SetString(MOREGAME_CACHE, resp.DataAsText);
 
                     TakeAdData(dataResponse.data);
