@@ -161,7 +161,7 @@ namespace ALLATRO.Sdk.Services.Authentication
                     // An envelope failure reports the server's own code in place of the HTTP
                     // status, with the data text as the message.
                     if (onAuthenticateCodeFail != null)
-                        onAuthenticateCodeFail(json.code, json.data.ToString());
+                        onAuthenticateCodeFail(json.code, Convert.ToString(json.data));
                 }
             }
             else

@@ -115,7 +115,7 @@ namespace ALLATRO.Sdk.Services.Authentication
                             onSuccess.Invoke(tokenController.accessToken, tokenController.userId);
                     }
                     else if (onFail != null)
-                        onFail.Invoke(serverResponse.code, serverResponse.data.ToString());
+                        onFail.Invoke(serverResponse.code, Convert.ToString(serverResponse.data));
                 }
                 else if (onFail != null)
                     onFail.Invoke(response.StatusCode, response.Message + ": " + response.DataAsText);

@@ -74,7 +74,7 @@ namespace ALLATRO.Sdk.Services.Authentication
                         onSuccess.Invoke();
                 }
                 else if (onFail != null)
-                    onFail.Invoke(serverResponse.code, serverResponse.data.ToString());
+                    onFail.Invoke(serverResponse.code, Convert.ToString(serverResponse.data));
             }
             else if (onFail != null)
                 onFail.Invoke(response.StatusCode, response.Message + ": " + response.DataAsText);
