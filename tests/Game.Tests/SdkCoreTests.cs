@@ -154,12 +154,13 @@ namespace Game.Tests
         [Fact]
         public void EveryListenerGets408WithoutNetwork()
         {
-            SignIn(Key());
+            long user = SignIn(Key());
+            string other = Key();
             PlayerData.Initialize();
             Server.GameServer.Stop();
             try
             {
-                Auth.AuthenticateAccount(AuthenticationProvider.GOOGLE, Key());
+                Auth.AuthenticateAccount(AuthenticationProvider.GOOGLE, other);
                 Auth.LinkAccount(AuthenticationProvider.GOOGLE, Key());
                 Auth.GetAccountLinkCode();
                 Auth.AuthenticateAccountLinkCode(AuthenticationProvider.GOOGLE, Key(), "CODE");
@@ -174,6 +175,9 @@ namespace Game.Tests
             {
                 Server.GameServer.Start();
             }
+            // The key whose sign-in failed does not get the earlier account's token.
+            results.Clear();
+            Assert.NotEqual(user, SignIn(other, false));
         }
 
         [Fact]

@@ -40,10 +40,8 @@ namespace ALLATRO.Sdk.Services.Authentication
             string cacheProviderKey = PlayerPrefs.GetString("ALLATRO.Sdk.Services.Authentication_provider_key", string.Empty);
             if (isRefresh || !cacheProviderKey.Equals(providerKey))
             {
-                // The key is stored before the request, so a failed request still leaves this key
-                // cached for the next comparison.
-                PlayerPrefs.SetString("ALLATRO.Sdk.Services.Authentication_provider_key", providerKey);
-                PlayerPrefs.Save();
+                // The key is stored with the token it gets, so a failed request leaves the cached
+                // key naming the cached token's account.
                 GetAccessToken(provider, providerKey);
             }
             else if (tokenController.IsTokenValid())
@@ -54,8 +52,6 @@ namespace ALLATRO.Sdk.Services.Authentication
             }
             else
             {
-                PlayerPrefs.SetString("ALLATRO.Sdk.Services.Authentication_provider_key", providerKey);
-                PlayerPrefs.Save();
                 G2Logger.Log("Cached access token is invalid");
                 GetAccessToken(provider, providerKey);
             }
@@ -77,6 +73,7 @@ namespace ALLATRO.Sdk.Services.Authentication
                 if (SdkManager.Instance.PrepareRequest(builder.ToString(), HTTPMethods.Get, OnAuthenticateAccount, out request))
                 {
                     G2Logger.Log("AuthenticateAccount: " + request.Uri);
+                    request.Tag = providerKey;
                     request.Send();
                 }
                 else if (onFail != null)
@@ -108,8 +105,9 @@ namespace ALLATRO.Sdk.Services.Authentication
                     if (serverResponse.IsSuccess())
                     {
                         TokenResponse tokenResponse = JsonConvert.DeserializeObject<TokenResponse>(serverResponse.data.ToString());
-                        // Updates both the in-memory and the persisted token before the listener
-                        // sees it.
+                        // Updates both the in-memory and the persisted token and key before the
+                        // listener sees them.
+                        PlayerPrefs.SetString("ALLATRO.Sdk.Services.Authentication_provider_key", (string)request.Tag);
                         tokenController.SaveToCache(tokenResponse);
                         if (onSuccess != null)
                             onSuccess.Invoke(tokenController.accessToken, tokenController.userId);
