@@ -66,8 +66,7 @@ namespace ALLATRO.Sdk.Services.Authentication
                 StringBuilder builder = new StringBuilder();
                 builder.Append("auth/token");
                 builder.Append("?provider=" + (int)provider);
-                // The key is appended without URL escaping.
-                builder.Append("&provider_key=" + providerKey);
+                builder.Append("&provider_key=" + Uri.EscapeDataString(providerKey));
                 builder.Append("&device_os=" + deviceOS);
                 HTTPRequest request;
                 if (SdkManager.Instance.PrepareRequest(builder.ToString(), HTTPMethods.Get, OnAuthenticateAccount, out request))
