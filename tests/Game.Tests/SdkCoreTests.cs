@@ -116,6 +116,8 @@ namespace Game.Tests
             PlayerData.Initialize();
             PlayerData.SavePlayerData(new PlayerDataTest { LevelMax = 1 });
             Assert.Equal("saved 0", Next(results));
+            PlayerData.SavePlayerData(new PlayerDataTest { LevelMax = 1 });
+            Assert.Equal("saved 0", Next(results));
 
             OnDevice(deviceB, key);
             PlayerData.LoadPlayerData();
@@ -145,6 +147,8 @@ namespace Game.Tests
                 Server.GameServer.Stop();
                 PlayerData.SavePlayerData(new PlayerDataTest { LevelMax = level });
                 Assert.Equal("saved 408", Next(results));
+                PlayerData.SavePlayerData(new PlayerDataTest { LevelMax = level });
+                Assert.Equal("saved 4004", Next(results));
                 Server.GameServer.Start();
                 PlayerData.LoadPlayerData();
                 Assert.Equal("conflict " + level + " " + remote, Next(results));

@@ -96,10 +96,15 @@ namespace ALLATRO.Sdk.Services.PlayerData
                     {
                         string raw;
                         // The remote save runs only when the local save reports success, and it
-                        // sends the exact raw text the local save wrote.
+                        // sends the exact raw text the local save wrote. Data equal to the stored
+                        // copy is not sent: it is saved if that copy is synced, else not.
                         if (this.localDataController.Save(playerData, userId, playerId, out raw))
                         {
                             this.remoteDataController.Save(raw, accessToken);
+                        }
+                        else
+                        {
+                            this.callbackController.OnSave(IsLocalDataChanged() ? DataStatusCode.DATA_SAVE_FAILED : SdkReturnCode.SUCCESS);
                         }
                     }
                     catch (Exception e)
