@@ -102,6 +102,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void OnlyTheFirstOpenSendsFirstOpenAndInstalled()
+        {
+            new G2Tracker("rule-key", AppId, "2.0", true).LogOpenAppEvent();
+            Restart();
+            new G2Tracker("rule-key", AppId, "2.0", true).LogOpenAppEvent();
+            EngineLoop.Step();
+            Assert.Equal(new[] { 2, 3 }, Arrived(2).Select(e => (int)e.Value["activityType"]).OrderBy(t => t));
+        }
+
+        [Fact]
         public void PushNotificationsReachTheListeners()
         {
             var got = new List<string>();

@@ -2,6 +2,7 @@ using ALLATRO.Sdk.Utils;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace ALLATRO.Sdk.Services.Tracking
 {
@@ -39,10 +40,14 @@ namespace ALLATRO.Sdk.Services.Tracking
         {
             // The analytics session starts before the open events, so those events fall inside it.
             analyticsController.StartSession();
-            LogEvent(ActivityType.FIRST_OPEN);
-            // Every app open also sends FIRST_OPEN and INSTALLED; nothing here checks whether this
-            // is really the first one.
-            LogEvent(ActivityType.INSTALLED);
+            // FIRST_OPEN and INSTALLED are sent once per install; the flag is set when they go.
+            if (!PlayerPrefs.HasKey(Constants.FIRST_OPEN_KEY))
+            {
+                PlayerPrefs.SetInt(Constants.FIRST_OPEN_KEY, 1);
+                PlayerPrefs.Save();
+                LogEvent(ActivityType.FIRST_OPEN);
+                LogEvent(ActivityType.INSTALLED);
+            }
         }
 
         public void OnQuit()
