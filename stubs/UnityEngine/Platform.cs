@@ -203,7 +203,8 @@ namespace UnityEngine
 
     /// <summary>
     /// There is no Android runtime here: every call into Java throws, which the callers catch, except
-    /// the static fields of a plugin's Java class that a stand-in class of the same full name provides.
+    /// the static fields of a plugin's Java class that a stand-in class of the same full name provides
+    /// (on the Android platform only, as a device of another platform has no Java).
     /// </summary>
     public class AndroidJavaObject : IDisposable
     {
@@ -211,7 +212,7 @@ namespace UnityEngine
 
         public AndroidJavaObject(string className, params object[] args)
         {
-            standIn = this is AndroidJavaClass ? typeof(AndroidJavaObject).Assembly.GetType(className) : null;
+            standIn = this is AndroidJavaClass && Application.platform == RuntimePlatform.Android ? typeof(AndroidJavaObject).Assembly.GetType(className) : null;
             if (standIn == null) throw new PlatformNotSupportedException("No Android runtime: " + className);
         }
 

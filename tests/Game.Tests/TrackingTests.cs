@@ -99,6 +99,10 @@ namespace Game.Tests
             Assert.Equal(referrer, (string)Arrived(1)[0].Value["utm"]);
             Restart();
             Assert.Equal(referrer, new DeviceInfo(AppId).utm);
+            Application.platform = RuntimePlatform.IPhonePlayer;
+            var ios = new DeviceInfo(AppId);
+            Assert.Equal(referrer, ios.utm);
+            Assert.Equal(DeviceType.IOS, ios.deviceType);
         }
 
         [Fact]

@@ -25,19 +25,19 @@ namespace ALLATRO.Sdk.Services.Tracking
             try
             {
                 // set device type, and get utm from android sdk
-                deviceType = DeviceType.ANDROID;
+                deviceType = Application.platform == RuntimePlatform.IPhonePlayer ? DeviceType.IOS : DeviceType.ANDROID;
                 using (AndroidJavaClass jc = new AndroidJavaClass("com.g2.miralio.sdk.G2SdkData"))
                 {
                     utm = jc.GetStatic<string>("referrer");
-                    // If the referrer is empty, the cached utm is used; otherwise the referrer is
-                    // cached.
-                    SaveOrLoadUtm();
                 }
             }
             catch (Exception e)
             {
                 G2Logger.Log(e.ToString());
             }
+            // If the referrer is empty (as where there is no Android sdk), the cached utm is used;
+            // otherwise the referrer is cached.
+            SaveOrLoadUtm();
 
             operatingSystem = DeviceInfoUtils.GetOperatingSystem();
             operatingSystemVersion = DeviceInfoUtils.GetOperatingSystemVersion();

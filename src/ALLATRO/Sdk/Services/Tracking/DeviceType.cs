@@ -5,6 +5,7 @@ namespace ALLATRO.Sdk.Services.Tracking
     /// </summary>
     public enum DeviceType
     {
-        ANDROID
+        ANDROID,
+        IOS
     }
 }
