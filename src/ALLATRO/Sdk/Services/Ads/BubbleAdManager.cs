@@ -162,11 +162,16 @@ namespace ALLATRO.Sdk.Services.Ads {
 				}
 
 				// Walking backwards keeps the indexes valid while removing; titles installed since
-				// loading are dropped before showing.
+				// loading are dropped before showing, and the bubbles are then set again so none
+				// keeps a dropped title.
+				int count = cacheBubbleAd.ListAdData.Count;
 				for (int i = cacheBubbleAd.ListAdData.Count - 1; i >= 0; i--) {
 					if (AdHelper.CheckInstall(cacheBubbleAd.ListAdData[i].BundleId)) {
 						cacheBubbleAd.ListAdData.Remove(cacheBubbleAd.ListAdData[i]);	
 					}
+				}
+				if (cacheBubbleAd.ListAdData.Count < count) {
+					TakeAdData(cacheBubbleAd);
 				}
 
 				if (cacheBubbleAd.ListAdData.Count == 0) {
