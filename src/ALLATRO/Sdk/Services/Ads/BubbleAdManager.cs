@@ -222,6 +222,7 @@ namespace ALLATRO.Sdk.Services.Ads {
 				listAdItem[i].Break();
 			}
 
+			StopAllCoroutines();
 			StartCoroutine(DisablePanelAd());
 			// Needs a loaded response; cacheBubbleAd is null until the first successful load.
 			AdHelper.SendLogCloseAd(cacheBubbleAd.GroupId);
@@ -229,8 +230,8 @@ namespace ALLATRO.Sdk.Services.Ads {
 		}
 
 		IEnumerator DisablePanelAd() {
-			// Fades out from whatever alpha the fade-in reached; it starts while EnablePanelAd may
-			// still be running.
+			// Fades out from whatever alpha the fade-in reached; CloseAd stops a fade-in still
+			// running first.
 			while (imagePanelAd.color.a > 0) {
 				imagePanelAd.color = new Color(0, 0, 0, imagePanelAd.color.a - 0.01f);
 				yield return new WaitForSeconds(0.005f);
