@@ -165,13 +165,14 @@ namespace ALLATRO.Sdk.Services.Ads
             }
             catch (Exception e)
             {
+                listUrlDownloading.Remove(url);
                 G2Logger.Log(e.ToString());
             }
         }
 
         /// <summary>
         /// Unlike the Image overload, this one does not skip duplicate URLs. Errors thrown before
-        /// Send are only logged and reach no listener.
+        /// Send are logged and reach the failure listener too.
         /// </summary>
         private void LoadImageFromUrl(string bundleId, string gameNameAndType, string url)
         {
@@ -206,6 +207,9 @@ namespace ALLATRO.Sdk.Services.Ads
             }
             catch (Exception e)
             {
+                if (onImageFailedToLoad != null)
+                    onImageFailedToLoad.Invoke(bundleId);
+
                 G2Logger.Log(e.ToString());
             }
         }
