@@ -342,7 +342,10 @@ namespace ALLATRO.Sdk.Services.Ads {
 
         IEnumerator HidePanelAd() {
             yield return new WaitForSeconds(0.2f);
-            panelAd.SetActive(false);
+            // A panel shown again in the meantime stays up.
+            if (!isAdShowing) {
+                panelAd.SetActive(false);
+            }
         }
 
         private bool GetDataFromCache() {
