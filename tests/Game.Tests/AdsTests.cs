@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using ALLATRO.Sdk.Services.Ads;
 using ALLATRO.Sdk.Services.Interfaces;
 using ALLATRO.Sdk.Services.Manager;
@@ -51,7 +53,7 @@ namespace Game.Tests
         }
 
         private static void AgeCache(string name) =>
-            PlayerPrefs.SetString("ALLATRO.Sdk.Services.Ads." + name + "_cache_time", DateTime.UtcNow.AddMinutes(-16).ToString());
+            PlayerPrefs.SetString("ALLATRO.Sdk.Services.Ads." + name + "_cache_time", DateTime.UtcNow.AddMinutes(-16).ToString("o"));
 
         [Fact]
         public void ImagesAreCachedByUrlAndFailuresReported()
@@ -76,6 +78,11 @@ namespace Game.Tests
 
             loader.GetImage("com.example.gone", Images + "com.example.gone_popup_1.png", AdEnums.ImageType.POPUP);
             Assert.Equal("com.example.gone failed", Next(events));
+            var icon = new GameObject("icon").AddComponent<Image>();
+            loader.GetImage("com.example.gone", Images + "com.example.gone_bubble.png", AdEnums.ImageType.BUBBLE, icon);
+            Assert.Equal(1, Served("image com.example.gone_bubble.png"));
+            Assert.Null(icon.sprite);
+            Assert.False(PlayerPrefs.HasKey("com.example.gone_popup") || PlayerPrefs.HasKey("com.example.gone_bubble"));
         }
 
         [Fact]
@@ -133,6 +140,22 @@ namespace Game.Tests
             {
                 GameServer.Start();
             }
+        }
+
+        [Fact]
+        public void ListsLoadAfterARequestThatCouldNotGoOut()
+        {
+            var initialized = typeof(SdkManager).GetField("isInitialized", BindingFlags.NonPublic | BindingFlags.Static);
+            initialized.SetValue(null, false);
+            Bubbles.LoadBubbleAd(true);
+            MoreGames.LoadMoreGames(0, 0, true);
+            initialized.SetValue(null, true);
+            Assert.Equal(new[] { "failed 400", "failed 400" }, events);
+            events.Clear();
+            Bubbles.LoadBubbleAd(true);
+            MoreGames.LoadMoreGames(0, 0, true);
+            Assert.Equal("loaded", Next(events));
+            Assert.Equal("loaded", Next(events));
         }
 
         [Fact]
@@ -226,14 +249,25 @@ namespace Game.Tests
         [Fact]
         public void ListsComeFromACacheYoungerThan15Minutes()
         {
-            Bubbles.LoadBubbleAd();
-            MoreGames.LoadMoreGames();
-            Assert.Equal(1, Served("bubble os=0"));
-            Assert.Equal(1, Served("moregames orientation=1 os=0"));
-            Bubbles.LoadBubbleAd();
-            MoreGames.LoadMoreGames();
-            Assert.Equal(1, Served("bubble os=0"));
-            Assert.Equal(1, Served("moregames orientation=1 os=0"));
+            // The lists are cached under one culture and read under another.
+            var culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("fa-IR");
+                Bubbles.LoadBubbleAd();
+                MoreGames.LoadMoreGames();
+                Assert.Equal(1, Served("bubble os=0"));
+                Assert.Equal(1, Served("moregames orientation=1 os=0"));
+                CultureInfo.CurrentCulture = new CultureInfo("en-US");
+                Bubbles.LoadBubbleAd();
+                MoreGames.LoadMoreGames();
+                Assert.Equal(1, Served("bubble os=0"));
+                Assert.Equal(1, Served("moregames orientation=1 os=0"));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
             AgeCache("BubbleAd");
             AgeCache("MoreGames");
             Bubbles.LoadBubbleAd();

@@ -116,6 +116,8 @@ namespace Game.Tests
             PlayerData.Initialize();
             PlayerData.SavePlayerData(new PlayerDataTest { LevelMax = 1 });
             Assert.Equal("saved 0", Next(results));
+            PlayerData.SavePlayerData(new PlayerDataTest { LevelMax = 1 });
+            Assert.Equal("saved 0", Next(results));
 
             OnDevice(deviceB, key);
             PlayerData.LoadPlayerData();
@@ -145,6 +147,8 @@ namespace Game.Tests
                 Server.GameServer.Stop();
                 PlayerData.SavePlayerData(new PlayerDataTest { LevelMax = level });
                 Assert.Equal("saved 408", Next(results));
+                PlayerData.SavePlayerData(new PlayerDataTest { LevelMax = level });
+                Assert.Equal("saved 4004", Next(results));
                 Server.GameServer.Start();
                 PlayerData.LoadPlayerData();
                 Assert.Equal("conflict " + level + " " + remote, Next(results));
@@ -154,12 +158,13 @@ namespace Game.Tests
         [Fact]
         public void EveryListenerGets408WithoutNetwork()
         {
-            SignIn(Key());
+            long user = SignIn(Key());
+            string other = Key();
             PlayerData.Initialize();
             Server.GameServer.Stop();
             try
             {
-                Auth.AuthenticateAccount(AuthenticationProvider.GOOGLE, Key());
+                Auth.AuthenticateAccount(AuthenticationProvider.GOOGLE, other);
                 Auth.LinkAccount(AuthenticationProvider.GOOGLE, Key());
                 Auth.GetAccountLinkCode();
                 Auth.AuthenticateAccountLinkCode(AuthenticationProvider.GOOGLE, Key(), "CODE");
@@ -174,6 +179,9 @@ namespace Game.Tests
             {
                 Server.GameServer.Start();
             }
+            // The key whose sign-in failed does not get the earlier account's token.
+            results.Clear();
+            Assert.NotEqual(user, SignIn(other, false));
         }
 
         [Fact]

@@ -99,6 +99,20 @@ namespace Game.Tests
             Assert.Equal(referrer, (string)Arrived(1)[0].Value["utm"]);
             Restart();
             Assert.Equal(referrer, new DeviceInfo(AppId).utm);
+            Application.platform = RuntimePlatform.IPhonePlayer;
+            var ios = new DeviceInfo(AppId);
+            Assert.Equal(referrer, ios.utm);
+            Assert.Equal(DeviceType.IOS, ios.deviceType);
+        }
+
+        [Fact]
+        public void OnlyTheFirstOpenSendsFirstOpenAndInstalled()
+        {
+            new G2Tracker("rule-key", AppId, "2.0", true).LogOpenAppEvent();
+            Restart();
+            new G2Tracker("rule-key", AppId, "2.0", true).LogOpenAppEvent();
+            EngineLoop.Step();
+            Assert.Equal(new[] { 2, 3 }, Arrived(2).Select(e => (int)e.Value["activityType"]).OrderBy(t => t));
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using BestHTTP;
 using ALLATRO.Sdk.Services.Interfaces;
@@ -161,11 +162,16 @@ namespace ALLATRO.Sdk.Services.Ads {
 				}
 
 				// Walking backwards keeps the indexes valid while removing; titles installed since
-				// loading are dropped before showing.
+				// loading are dropped before showing, and the bubbles are then set again so none
+				// keeps a dropped title.
+				int count = cacheBubbleAd.ListAdData.Count;
 				for (int i = cacheBubbleAd.ListAdData.Count - 1; i >= 0; i--) {
 					if (AdHelper.CheckInstall(cacheBubbleAd.ListAdData[i].BundleId)) {
 						cacheBubbleAd.ListAdData.Remove(cacheBubbleAd.ListAdData[i]);	
 					}
+				}
+				if (cacheBubbleAd.ListAdData.Count < count) {
+					TakeAdData(cacheBubbleAd);
 				}
 
 				if (cacheBubbleAd.ListAdData.Count == 0) {
@@ -216,6 +222,7 @@ namespace ALLATRO.Sdk.Services.Ads {
 				listAdItem[i].Break();
 			}
 
+			StopAllCoroutines();
 			StartCoroutine(DisablePanelAd());
 			// Needs a loaded response; cacheBubbleAd is null until the first successful load.
 			AdHelper.SendLogCloseAd(cacheBubbleAd.GroupId);
@@ -223,8 +230,8 @@ namespace ALLATRO.Sdk.Services.Ads {
 		}
 
 		IEnumerator DisablePanelAd() {
-			// Fades out from whatever alpha the fade-in reached; it starts while EnablePanelAd may
-			// still be running.
+			// Fades out from whatever alpha the fade-in reached; CloseAd stops a fade-in still
+			// running first.
 			while (imagePanelAd.color.a > 0) {
 				imagePanelAd.color = new Color(0, 0, 0, imagePanelAd.color.a - 0.01f);
 				yield return new WaitForSeconds(0.005f);
@@ -240,9 +247,10 @@ namespace ALLATRO.Sdk.Services.Ads {
 			string bubbleLastTime = PlayerPrefs.GetString(BUBBLE_CACHE_TIME, null);
 			string bubbleCache = PlayerPrefs.GetString(BUBBLE_CACHE, null);
 			if (!string.IsNullOrEmpty(bubbleLastTime) && !string.IsNullOrEmpty(bubbleCache)) {
-				// Parsed with the current culture, matching how the time is written by
-				// DateTime.ToString on save.
-				DateTime lastTime = DateTime.Parse(bubbleLastTime);
+				// Written in the round-trip form "o" and read in it, whatever the culture; a time
+				// that does not read stays DateTime.MinValue, so the cache counts as expired.
+				DateTime lastTime;
+				DateTime.TryParseExact(bubbleLastTime, "o", CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out lastTime);
 				int valid = DateTime.Compare(lastTime.AddMinutes(BUBBLE_CACHE_TIMEOUT), DateTime.UtcNow);
 				if (valid > 0) {
 					ServerResponse<BubbleAdResponse> serverResponse = JsonConvert.DeserializeObject<ServerResponse<BubbleAdResponse>>(bubbleCache);
@@ -307,18 +315,18 @@ namespace ALLATRO.Sdk.Services.Ads {
 
 				isAdLoading = true;
 				HTTPRequest request = null;
-				// PrepareRequest failing leaves isAdLoading true, so later LoadBubbleAd calls
-				// return early.
 				if(SdkManager.Instance.PrepareRequest(urlParams.ToString(), HTTPMethods.Get, GetAdCallback, out request)) {
 					G2Logger.Log(request.Uri + "");
 					request.Send();
 				} else {
+					isAdLoading = false;
 					G2Logger.Log("400 Sdk manager is not initialized");
 					if (onFailedToLoad != null) {
 						onFailedToLoad(400, "Sdk manager is not initialized");
 					}
 				}
 			} catch (Exception e) {
+				isAdLoading = false;
 				G2Logger.Log("Exception " + e);
 				if (onFailedToLoad != null) {
 					onFailedToLoad(400, "Sdk manager is not initialized");
@@ -359,7 +367,7 @@ namespace ALLATRO.Sdk.Services.Ads {
 						} else {
 							// The raw text is stored so GetDataFromCache can parse it again with
 							// the same wrapper type.
-							PlayerPrefs.SetString(BUBBLE_CACHE_TIME, DateTime.UtcNow.ToString());
+							PlayerPrefs.SetString(BUBBLE_CACHE_TIME, DateTime.UtcNow.ToString("o"));
 							PlayerPrefs.SetString(BUBBLE_CACHE, resp.DataAsText);
 							TakeAdData(serverResponse.data);
 						}

@@ -135,11 +135,13 @@ namespace ALLATRO.Sdk.Services.Ads
 
             try
             {
-                // A null response throws inside the inner try and is only logged.
+                // A null response or an error status throws inside the inner try and is only logged.
                 HTTPRequest request = new HTTPRequest(new Uri(url), (request1, response) =>
                 {
                     try
                     {
+                        if (!response.IsSuccess)
+                            throw new Exception("Image request failed: " + response.StatusCode + " " + response.Message);
                         Texture2D texture = response.DataAsTexture2D;
 
                         image.sprite = Sprite.Create(
@@ -163,13 +165,14 @@ namespace ALLATRO.Sdk.Services.Ads
             }
             catch (Exception e)
             {
+                listUrlDownloading.Remove(url);
                 G2Logger.Log(e.ToString());
             }
         }
 
         /// <summary>
         /// Unlike the Image overload, this one does not skip duplicate URLs. Errors thrown before
-        /// Send are only logged and reach no listener.
+        /// Send are logged and reach the failure listener too.
         /// </summary>
         private void LoadImageFromUrl(string bundleId, string gameNameAndType, string url)
         {
@@ -179,6 +182,8 @@ namespace ALLATRO.Sdk.Services.Ads
                 {
                     try
                     {
+                        if (!response.IsSuccess)
+                            throw new Exception("Image request failed: " + response.StatusCode + " " + response.Message);
                         Texture2D texture = response.DataAsTexture2D;
 
                         Sprite image = Sprite.Create(
@@ -202,6 +207,9 @@ namespace ALLATRO.Sdk.Services.Ads
             }
             catch (Exception e)
             {
+                if (onImageFailedToLoad != null)
+                    onImageFailedToLoad.Invoke(bundleId);
+
                 G2Logger.Log(e.ToString());
             }
         }

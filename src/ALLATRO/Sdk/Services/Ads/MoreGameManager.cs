@@ -5,6 +5,7 @@ using Newtonsoft.Json;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using UnityEngine;
@@ -36,8 +37,8 @@ namespace ALLATRO.Sdk.Services.Ads {
         private DateTime startTime;
         private float journeyLength;
         /// <summary>
-        /// PlayerPrefs keys. The cache time is stored as DateTime.UtcNow.ToString() and read back
-        /// with DateTime.Parse, so both run under the same culture.
+        /// PlayerPrefs keys. The cache time is stored as DateTime.UtcNow in the round-trip form "o"
+        /// and read back in that form, whatever the device's culture.
         /// </summary>
         private const string MOREGAME_CACHE_TIME = "ALLATRO.Sdk.Services.Ads.MoreGames_cache_time";
         private const string MOREGAME_CACHE = "ALLATRO.Sdk.Services.Ads.MoreGames_cache";
@@ -341,7 +342,10 @@ namespace ALLATRO.Sdk.Services.Ads {
 
         IEnumerator HidePanelAd() {
             yield return new WaitForSeconds(0.2f);
-            panelAd.SetActive(false);
+            // A panel shown again in the meantime stays up.
+            if (!isAdShowing) {
+                panelAd.SetActive(false);
+            }
         }
 
         private bool GetDataFromCache() {
@@ -349,7 +353,10 @@ namespace ALLATRO.Sdk.Services.Ads {
             string json = PlayerPrefs.GetString(MOREGAME_CACHE);
 
             if (!string.IsNullOrEmpty(cachedTime) && !string.IsNullOrEmpty(json)) {
-                DateTime theTime = DateTime.Parse(cachedTime);
+                DateTime theTime;
+                // A time that does not read in that form stays DateTime.MinValue, so the cache
+                // counts as expired.
+                DateTime.TryParseExact(cachedTime, "o", CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out theTime);
                 // The cache is valid for 15 minutes after the stored UTC write time.
                 int diff = DateTime.Compare(theTime.AddMinutes(15), DateTime.UtcNow);
                 if (diff > 0) {
@@ -412,13 +419,14 @@ namespace ALLATRO.Sdk.Services.Ads {
                     sbPath.Append("&limit=" + limit);
                 }
                 G2Logger.Log(sbPath.ToString());
-                // Set before the request is sent. It is cleared in GetAdCallback, or by ResetAd
-                // when the panel closes or a game is clicked.
+                // Set before the request is sent. It is cleared when no request goes out, in
+                // GetAdCallback, or by ResetAd when the panel closes or a game is clicked.
                 isAdLoading = true;
                 BestHTTP.HTTPRequest request;
                 if (SdkManager.Instance.PrepareRequest(sbPath.ToString(), BestHTTP.HTTPMethods.Get, GetAdCallback, out request)) {
 					request.Send();
                 } else {
+                    isAdLoading = false;
                     G2Logger.Log("400 Sdk manager is not initialized");
                     if (onFailedToLoad != null) {
                         onFailedToLoad(400, "Sdk manager is not initialized");
@@ -426,6 +434,7 @@ namespace ALLATRO.Sdk.Services.Ads {
                 }
             }
             catch (Exception ex) {
+                isAdLoading = false;
                 G2Logger.Log(ex.ToString());
                 if (onFailedToLoad != null) {
                     onFailedToLoad(400, "Sdk manager is not initialized");
@@ -471,7 +480,7 @@ namespace ALLATRO.Sdk.Services.Ads {
 					
                     // The raw body is cached, not the trimmed object, so a reload re-trims against
                     // the current slot count.
-                    PlayerPrefs.SetString(MOREGAME_CACHE_TIME, DateTime.UtcNow.ToString());
+                    PlayerPrefs.SetString(MOREGAME_CACHE_TIME, DateTime.UtcNow.ToString("o"));
                     PlayerPrefs.SetString(MOREGAME_CACHE, resp.DataAsText);
 
                     TakeAdData(dataResponse.data);
