@@ -124,9 +124,9 @@ namespace com.miralio.sdkminigame
         {
             // The OS and orientation are sent as their numeric enum values in the URL path, as in
             // base/<os>/<orientation>.
-            string o = ((byte)UtilSDK.CheckOS()).ToString();
+            string os = ((byte)UtilSDK.CheckOS()).ToString();
             string orientation = ((byte)UtilSDK.CheckOrientation()).ToString();
-            HTTPRequest request = new HTTPRequest(new Uri(SDKManager.instance.configLoader.urlGetAdsFromServer + "/" + o + "/" + orientation), HTTPMethods.Get, CallBackRequestServer);
+            HTTPRequest request = new HTTPRequest(new Uri(SDKManager.instance.configLoader.urlGetAdsFromServer + "/" + os + "/" + orientation), HTTPMethods.Get, CallBackRequestServer);
             request.AddHeader("X-API-KEY", SDKManager.instance.configLoader.apiKey);
             request.AddHeader("APP-ID", Application.identifier);
             request.Send();
@@ -142,7 +142,7 @@ namespace com.miralio.sdkminigame
             log.AdsId = adsId;
             log.ApplicationId = Application.identifier;
             log.UserOS = (byte)UtilSDK.CheckOS();
-            log.Type = (byte)0;
+            log.Type = 0;
             // The view start time is stored here so that SendLogClickAds can compute how long the
             // ad was visible.
             viewTime = Time.realtimeSinceStartup;
