@@ -401,13 +401,13 @@ public class InAppPurchaseController : UnityEngine.MonoBehaviour, UnityEngine.Pu
                        && Constants.GetLockPlane(10) == 0)
               {
                 Constants.SetLockPlane(10, 1);
-                MenuEventListener.instance.CheckLockPlane((int)Constants.currentPlane);
+                MenuEventListener.instance.CheckLockPlane(Constants.currentPlane);
               }
               else if (string.Equals(m_StoreController.products.all[i].definition.id, InAppPurchaseController.SKU_PLANE_DARKBUSTER, System.StringComparison.Ordinal)
                        && Constants.GetLockPlane(11) == 0)
               {
                 Constants.SetLockPlane(11, 1);
-                MenuEventListener.instance.CheckLockPlane((int)Constants.currentPlane);
+                MenuEventListener.instance.CheckLockPlane(Constants.currentPlane);
               }
               else if (string.Equals(m_StoreController.products.all[i].definition.id, InAppPurchaseController.SKU_ONE_TIME_PURCHSE, System.StringComparison.Ordinal))
               {
@@ -1092,7 +1092,7 @@ public class InAppPurchaseController : UnityEngine.MonoBehaviour, UnityEngine.Pu
         Constants.SetLockPlane(10, 1);
         if (MenuEventListener.instance != null)
         {
-          MenuEventListener.instance.CheckLockPlane((int)Constants.currentPlane);
+          MenuEventListener.instance.CheckLockPlane(Constants.currentPlane);
           DialogSocial.instance.ShowDialog("UNLOCK SPACESHIP SUCCESSFUL !");
         }
         // Saves only the first unmet step of achievements 7, 8 and 9, each under its index plus
@@ -1121,7 +1121,7 @@ public class InAppPurchaseController : UnityEngine.MonoBehaviour, UnityEngine.Pu
         Constants.SetLockPlane(11, 1);
         if (MenuEventListener.instance != null)
         {
-          MenuEventListener.instance.CheckLockPlane((int)Constants.currentPlane);
+          MenuEventListener.instance.CheckLockPlane(Constants.currentPlane);
           DialogSocial.instance.ShowDialog("UNLOCK SPACESHIP SUCCESSFUL !");
         }
         if (Constants.GetAchievementProcess(7) == 0)

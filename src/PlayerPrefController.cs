@@ -50,7 +50,7 @@ public class PlayerPrefController : Singleton<PlayerPrefController>
 		{
 			DateTime nowtime = DateTimeUtil.GetCurrentTime();
 			DateTime cachedtime = DateTimeUtil.NistTimeToDatetime(PlayerPrefs.GetFloat("quitTime", 0));
-			int numEnergy = (int)(((TimeSpan)(nowtime - cachedtime)).TotalSeconds / 180);
+			int numEnergy = (int)((nowtime - cachedtime).TotalSeconds / 180);
 			if (numEnergy > 0)
 			{
 				if((Constants.energyToPlay.Value + numEnergy) <= 100) {
@@ -87,7 +87,7 @@ public class PlayerPrefController : Singleton<PlayerPrefController>
 		PlayerPrefs.SetInt("upgradeShipToday", Constants.upgradeShipToday);
 		PlayerPrefs.SetInt("energyUsedToday", Constants.energyUsedToday);
 		PlayerPrefs.SetInt("screenshotTakenToday", Constants.screenshotTakenToday);
-		PlayerPrefs.SetInt("onlineGiftOpenedToday", (int)Constants.onlineGiftOpenedToday);
+		PlayerPrefs.SetInt("onlineGiftOpenedToday", Constants.onlineGiftOpenedToday);
 		PlayerPrefs.SetInt("isDropEngineToZeroToday", Constants.isDropEngineToZeroToday);
 		PlayerPrefs.SetInt("achievementRewardGetToday", Constants.achievementRewardGetToday);
 	}

@@ -303,17 +303,17 @@ public class SpinWheel : MonoBehaviour
                 break;
             case 3:
                 Constants.totalSupportClick.Value += 2;
-                Constants.SetSupport((int)Constants.totalSupportClick);
+                Constants.SetSupport(Constants.totalSupportClick);
                 DialogSocial.instance.ShowDialog("2 GALACTIC CREWS RECEIVED !");
                 break;
             case 4:
                 Constants.totalShieldClick.Value += 2;
-                Constants.SetShield((int)Constants.totalShieldClick);
+                Constants.SetShield(Constants.totalShieldClick);
                 DialogSocial.instance.ShowDialog("2 SHIELDS RECEIVED !");
                 break;
             case 5:
                 Constants.totalRocketClick.Value += 2;
-                Constants.SetRocket((int)Constants.totalRocketClick);
+                Constants.SetRocket(Constants.totalRocketClick);
                 DialogSocial.instance.ShowDialog("2 MISSILES RECEIVED !");
                 break;
             case 6:

@@ -25,13 +25,13 @@ public class SpineCharacter : MonoBehaviour
     void Start()
     {
         // Level 1 always uses level2Anim and skips the laser scaling below.
-        if((int)Constants.currentLevel == 1)
+        if(Constants.currentLevel == LEVEL.LV1)
         {
             skeleton.AnimationName = level2Anim;
             return;
         }
         // Plane 3 keeps the animation already set on its SkeletonAnimation.
-        if((int)Constants.currentPlane != 3)
+        if(Constants.currentPlane != 3)
         {
             // Controller levels up to 4 use level1Anim, and 5 and up use level2Anim.
             if (MyPlaneController.instance.level <= 4)
@@ -43,7 +43,7 @@ public class SpineCharacter : MonoBehaviour
                 skeleton.AnimationName = level2Anim;
             }
         }
-        if((int)Constants.currentPlane == 9)
+        if(Constants.currentPlane == 9)
         {
             // Plane 9's laser is widened to 0.8 at levels 4-6 and to 1.2 from level 7. Below 4,
             // its scale is left as is.

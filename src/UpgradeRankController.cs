@@ -73,16 +73,16 @@ public class UpgradeRankController : MonoBehaviour
 
         txtName.text = LoadJsonUpgrade.instance.namePlane[Constants.currentPlane.Value - 1];
 
-        listPlane[(int)Constants.currentPlane - 1].SetActive(true);
+        listPlane[Constants.currentPlane - 1].SetActive(true);
 
         // Ranks run from 0 (D) to 4 (S). There are only four tabs, at indices 0 to 3, so the
         // maximum rank has no tab to highlight.
-        if (Constants.GetLevelRankPlane((int)Constants.currentPlane - 1) < 4)
+        if (Constants.GetLevelRankPlane(Constants.currentPlane - 1) < 4)
         {
-            SetColorButton(Constants.GetLevelRankPlane((int)Constants.currentPlane - 1));
+            SetColorButton(Constants.GetLevelRankPlane(Constants.currentPlane - 1));
         }
 
-        switch (Constants.GetLevelRankPlane((int)Constants.currentPlane - 1))
+        switch (Constants.GetLevelRankPlane(Constants.currentPlane - 1))
         {
             case 0:
                 rankName = "Rank D";
@@ -106,10 +106,10 @@ public class UpgradeRankController : MonoBehaviour
 
 
         // A lock value of 1 means the plane is owned. Any other value shows the unlock state.
-        if (Constants.GetLockPlane((int)Constants.currentPlane - 1) == 1)
+        if (Constants.GetLockPlane(Constants.currentPlane - 1) == 1)
         {
             txtUpgrade.text = "UPGRADE";
-            if (Constants.GetLevelRankPlane((int)Constants.currentPlane - 1) < 4)
+            if (Constants.GetLevelRankPlane(Constants.currentPlane - 1) < 4)
             {
                 txtUpgradeTier.text = string.Format("[{0}] --> [{1}]", rankName, rankNameUpgrade);
                 be.SetActive(false);
@@ -117,27 +117,27 @@ public class UpgradeRankController : MonoBehaviour
                 btnUpgrade.gameObject.SetActive(true);
                 // The cost of the next rank is read at rank + 1. For example, a plane at rank 0
                 // compares its cards with entry 1, the cost of reaching rank C.
-                if (Constants.GetCardCollectPlane((int)Constants.currentPlane - 1)
-                    >= LoadJsonUpgrade.instance.GetCardRequireByPlane(Constants.GetLevelRankPlane((int)Constants.currentPlane - 1) + 1))
+                if (Constants.GetCardCollectPlane(Constants.currentPlane - 1)
+                    >= LoadJsonUpgrade.instance.GetCardRequireByPlane(Constants.GetLevelRankPlane(Constants.currentPlane - 1) + 1))
                 {
                     btnUpgrade.GetComponent<Image>().sprite = spriteEnough;
                     txtNumberCard.text = string.Format("{0}/{1}"
-                        , Constants.GetCardCollectPlane((int)Constants.currentPlane - 1)
-                    , LoadJsonUpgrade.instance.GetCardRequireByPlane(Constants.GetLevelRankPlane((int)Constants.currentPlane - 1) + 1));
+                        , Constants.GetCardCollectPlane(Constants.currentPlane - 1)
+                    , LoadJsonUpgrade.instance.GetCardRequireByPlane(Constants.GetLevelRankPlane(Constants.currentPlane - 1) + 1));
 
                 }
                 else
                 {
                     btnUpgrade.GetComponent<Image>().sprite = spriteNotEnough;
                     txtNumberCard.text = string.Format("<color=red>{0}</color>/{1}"
-                 , Constants.GetCardCollectPlane((int)Constants.currentPlane - 1)
-                   , LoadJsonUpgrade.instance.GetCardRequireByPlane(Constants.GetLevelRankPlane((int)Constants.currentPlane - 1) + 1));
+                 , Constants.GetCardCollectPlane(Constants.currentPlane - 1)
+                   , LoadJsonUpgrade.instance.GetCardRequireByPlane(Constants.GetLevelRankPlane(Constants.currentPlane - 1) + 1));
                 }
             }
             else
             {
                 txtUpgradeTier.text = string.Empty;
-                txtNumberCard.text = string.Format("{0}/<color=red>Max</color>", Constants.GetCardCollectPlane((int)Constants.currentPlane - 1).ToString());
+                txtNumberCard.text = string.Format("{0}/<color=red>Max</color>", Constants.GetCardCollectPlane(Constants.currentPlane - 1).ToString());
                 be.SetActive(true);
                 btnBuyCard.gameObject.SetActive(false);
                 btnUpgrade.gameObject.SetActive(false);
@@ -147,18 +147,18 @@ public class UpgradeRankController : MonoBehaviour
         {
             txtUpgradeTier.text = "[LOCKED]";
             // A locked plane compares its cards with the entry at its current rank, not rank + 1.
-            if (Constants.GetCardCollectPlane((int)Constants.currentPlane - 1) >= LoadJsonUpgrade.instance.GetCardRequireByPlane(Constants.GetLevelRankPlane((int)Constants.currentPlane - 1)))
+            if (Constants.GetCardCollectPlane(Constants.currentPlane - 1) >= LoadJsonUpgrade.instance.GetCardRequireByPlane(Constants.GetLevelRankPlane(Constants.currentPlane - 1)))
             {
                 txtNumberCard.text = string.Format("{0}/{1}"
-                        , Constants.GetCardCollectPlane((int)Constants.currentPlane - 1)
-                    , LoadJsonUpgrade.instance.GetCardRequireByPlane(Constants.GetLevelRankPlane((int)Constants.currentPlane - 1)));
+                        , Constants.GetCardCollectPlane(Constants.currentPlane - 1)
+                    , LoadJsonUpgrade.instance.GetCardRequireByPlane(Constants.GetLevelRankPlane(Constants.currentPlane - 1)));
 
             }
             else
             {
                 txtNumberCard.text = string.Format("<color=red>{0}</color>/{1}"
-              , Constants.GetCardCollectPlane((int)Constants.currentPlane - 1)
-                , LoadJsonUpgrade.instance.GetCardRequireByPlane(Constants.GetLevelRankPlane((int)Constants.currentPlane - 1)));
+              , Constants.GetCardCollectPlane(Constants.currentPlane - 1)
+                , LoadJsonUpgrade.instance.GetCardRequireByPlane(Constants.GetLevelRankPlane(Constants.currentPlane - 1)));
             }
 
             txtUpgrade.text = "UNLOCK";
@@ -172,7 +172,7 @@ public class UpgradeRankController : MonoBehaviour
 
         // listRank is indexed by rank 0 to 4, so it needs five entries. SetInfo only turns objects
         // on, and DisableObject turns them off.
-        listRank[Constants.GetLevelRankPlane((int)Constants.currentPlane - 1)].SetActive(true);
+        listRank[Constants.GetLevelRankPlane(Constants.currentPlane - 1)].SetActive(true);
 
         // The rank content is offset by one: tab k shows entry k + 1, and entry 0 is never used.
         // Only the first four labels are filled.
@@ -278,17 +278,17 @@ public class UpgradeRankController : MonoBehaviour
 
     public void ClickUpgrade()
     {
-        if (Constants.GetLockPlane((int)Constants.currentPlane - 1) == 1)
+        if (Constants.GetLockPlane(Constants.currentPlane - 1) == 1)
         {
-            if (Constants.GetCardCollectPlane((int)Constants.currentPlane - 1)
-                     >= LoadJsonUpgrade.instance.GetCardRequireByPlane(Constants.GetLevelRankPlane((int)Constants.currentPlane - 1) + 1))
+            if (Constants.GetCardCollectPlane(Constants.currentPlane - 1)
+                     >= LoadJsonUpgrade.instance.GetCardRequireByPlane(Constants.GetLevelRankPlane(Constants.currentPlane - 1) + 1))
             {
                 // The cost is subtracted, and the rest is kept. For example, 12 cards against a
                 // cost of 10 leaves 2, and the rank goes from 1 to 2.
-                int number = Constants.GetCardCollectPlane((int)Constants.currentPlane - 1) - LoadJsonUpgrade.instance.GetCardRequireByPlane(Constants.GetLevelRankPlane((int)Constants.currentPlane - 1) + 1);
-                Constants.SetCardCollectPlane((int)Constants.currentPlane - 1, number);
-                int level = Constants.GetLevelRankPlane((int)Constants.currentPlane - 1) + 1;
-                Constants.SetLevelRankPlane((int)Constants.currentPlane - 1, level);
+                int number = Constants.GetCardCollectPlane(Constants.currentPlane - 1) - LoadJsonUpgrade.instance.GetCardRequireByPlane(Constants.GetLevelRankPlane(Constants.currentPlane - 1) + 1);
+                Constants.SetCardCollectPlane(Constants.currentPlane - 1, number);
+                int level = Constants.GetLevelRankPlane(Constants.currentPlane - 1) + 1;
+                Constants.SetLevelRankPlane(Constants.currentPlane - 1, level);
                 // DisableObject hides the old rank object and also the effect, so it must run
                 // before the effect is turned on.
                 DisableObject();
