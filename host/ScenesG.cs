@@ -193,7 +193,7 @@ namespace Host
             rank.btnBuyCard = LobbyUi.Button("BtnBuyCard", t);
             rank.btnUpgrade = LobbyUi.Button("BtnUpgradeRank", t);
             rank.txtUpgrade = LobbyUi.Label("TxtUpgradeRank", rank.btnUpgrade.transform);
-            rank.be = LobbyUi.Panel("Be", t, false);
+            rank.maxRankBadge = LobbyUi.Panel("Be", t, false);
             rank.cardRequire = LobbyUi.Panel("CardRequire", t, true);
             rank.spriteEnough = new Sprite { name = "enough" };
             rank.spriteNotEnough = new Sprite { name = "notEnough" };

@@ -55,7 +55,7 @@ public class BoolProfileDataOld : BaseProfileDataTypeOld<bool>
     /// <summary>
     /// The parameter is the fallback value, not the stored one.
     /// </summary>
-    protected override bool getFromPlayerPrefs(bool value)
+    protected override bool getFromPlayerPrefs(bool defaultValue)
     {
         try
         {
@@ -65,7 +65,7 @@ public class BoolProfileDataOld : BaseProfileDataTypeOld<bool>
         }
         catch
         {
-            return value;
+            return defaultValue;
         }
     }
 

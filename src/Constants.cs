@@ -450,7 +450,7 @@ public static class Constants
     /// <summary>
     /// Marks achievement number n (counted from 1) done, that is index n - 1.
     /// </summary>
-    public static void SaveAchievement1(int number)
+    public static void SaveAchievement(int number)
     {
         PlayerPrefs.SetInt("AchievementProcess" + (number - 1), 1);
     }

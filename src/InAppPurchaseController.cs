@@ -1099,15 +1099,15 @@ public class InAppPurchaseController : UnityEngine.MonoBehaviour, UnityEngine.Pu
         // one; one plane purchase advances at most one step.
         if (Constants.GetAchievementProcess(7) == 0)
         {
-          Constants.SaveAchievement1(8);
+          Constants.SaveAchievement(8);
         }
         else if (Constants.GetAchievementProcess(7) == 1 && Constants.GetAchievementProcess(8) == 0)
         {
-          Constants.SaveAchievement1(9);
+          Constants.SaveAchievement(9);
         }
         else if (Constants.GetAchievementProcess(8) == 1 && Constants.GetAchievementProcess(9) == 0)
         {
-          Constants.SaveAchievement1(10);
+          Constants.SaveAchievement(10);
         }
 
       }
@@ -1126,15 +1126,15 @@ public class InAppPurchaseController : UnityEngine.MonoBehaviour, UnityEngine.Pu
         }
         if (Constants.GetAchievementProcess(7) == 0)
         {
-          Constants.SaveAchievement1(8);
+          Constants.SaveAchievement(8);
         }
         else if (Constants.GetAchievementProcess(7) == 1 && Constants.GetAchievementProcess(8) == 0)
         {
-          Constants.SaveAchievement1(9);
+          Constants.SaveAchievement(9);
         }
         else if (Constants.GetAchievementProcess(8) == 1 && Constants.GetAchievementProcess(9) == 0)
         {
-          Constants.SaveAchievement1(10);
+          Constants.SaveAchievement(10);
         }
       }
 

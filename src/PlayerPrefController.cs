@@ -106,7 +106,7 @@ public class PlayerPrefController : Singleton<PlayerPrefController>
 		if (Constants.energyToPlay < 100)
 		{		
 			float time = Time.realtimeSinceStartup;
-			EnergyTimeCounter1(180 - (int)(time - lastInterval));
+			EnergyTimeCounter(180 - (int)(time - lastInterval));
 			if (time > (lastInterval + 180))
 			{
 				Constants.energyToPlay.Value ++;
@@ -122,7 +122,7 @@ public class PlayerPrefController : Singleton<PlayerPrefController>
 		}
 	}
 
-	private void EnergyTimeCounter1(int time){
+	private void EnergyTimeCounter(int time){
 		if (MenuEventListener.instance != null) {
 			MenuEventListener.instance.UpdateTxtCounter (time);
 		}
@@ -189,9 +189,9 @@ public class PlayerPrefController : Singleton<PlayerPrefController>
 			if (PlayerPrefs.GetInt ("TimeUpgrade", 0) != 0) {
 				timeUpgrade = PlayerPrefs.GetInt("TimeUpgrade", 0) - (int)ParaSocial.timeCountUpgrade;
 			} else {
-				int lvt = Constants.GetLevelPlane (Constants.GetPlaneUpgrading () - 1) < 8 ? Constants.GetLevelPlane (Constants.GetPlaneUpgrading () - 1) : 7;
+				int planeLevel = Constants.GetLevelPlane (Constants.GetPlaneUpgrading () - 1) < 8 ? Constants.GetLevelPlane (Constants.GetPlaneUpgrading () - 1) : 7;
 					
-				timeUpgrade = ParaSocial.TIME_UPGRADE [lvt] - (int)ParaSocial.timeCountUpgrade;
+				timeUpgrade = ParaSocial.TIME_UPGRADE [planeLevel] - (int)ParaSocial.timeCountUpgrade;
 			}
 			PlayerPrefs.SetInt("TimeUpgrade", timeUpgrade);
 		}

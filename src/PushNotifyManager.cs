@@ -41,9 +41,9 @@ public class PushNotifyManager : MonoBehaviour
 	/// Order: open hook when the app was inactive, then the plain broadcast, then the "all"
 	/// payload, then one listener per matching key.
 	/// </summary>
-	private static void HandleNotification(string message, Dictionary<string, object> additionalData, bool isActive)
+	private static void HandleNotification(string message, Dictionary<string, object> additionalData, bool isAppInFocus)
 	{
-		if (!isActive && openGameByNotify != null)
+		if (!isAppInFocus && openGameByNotify != null)
 			openGameByNotify();
 		// Boardcast a message
 		if(broadcastMgs != null)

@@ -27,7 +27,7 @@ public class UpgradeRankController : MonoBehaviour
 
     public Text txtUpgrade;
 
-    public GameObject be;
+    public GameObject maxRankBadge;
 
     public GameObject cardRequire;
 
@@ -112,7 +112,7 @@ public class UpgradeRankController : MonoBehaviour
             if (Constants.GetLevelRankPlane(Constants.currentPlane - 1) < 4)
             {
                 txtUpgradeTier.text = string.Format("[{0}] --> [{1}]", rankName, rankNameUpgrade);
-                be.SetActive(false);
+                maxRankBadge.SetActive(false);
                 btnBuyCard.gameObject.SetActive(true);
                 btnUpgrade.gameObject.SetActive(true);
                 // The cost of the next rank is read at rank + 1. For example, a plane at rank 0
@@ -138,7 +138,7 @@ public class UpgradeRankController : MonoBehaviour
             {
                 txtUpgradeTier.text = string.Empty;
                 txtNumberCard.text = string.Format("{0}/<color=red>Max</color>", Constants.GetCardCollectPlane(Constants.currentPlane - 1).ToString());
-                be.SetActive(true);
+                maxRankBadge.SetActive(true);
                 btnBuyCard.gameObject.SetActive(false);
                 btnUpgrade.gameObject.SetActive(false);
             }
@@ -162,7 +162,7 @@ public class UpgradeRankController : MonoBehaviour
             }
 
             txtUpgrade.text = "UNLOCK";
-            be.SetActive(false);
+            maxRankBadge.SetActive(false);
             btnBuyCard.gameObject.SetActive(true);
             btnUpgrade.gameObject.SetActive(true);
             // The unlock button keeps the "enough" sprite whatever the card count, because

@@ -238,12 +238,12 @@ namespace Game.Tests
             rank.btnClose.onClick.Invoke();
             Constants.currentPlane = new SecuredInt(2);
             Tap("BtnRank");
-            Assert.True(rank.be.activeSelf && !rank.btnBuyCard.gameObject.activeSelf);
+            Assert.True(rank.maxRankBadge.activeSelf && !rank.btnBuyCard.gameObject.activeSelf);
             rank.btnClose.onClick.Invoke();
             Constants.currentPlane = new SecuredInt(3);
             Tap("BtnRank");
             Assert.Equal("20/10", rank.txtNumberCard.text);
-            Assert.True(!rank.be.activeSelf && rank.btnBuyCard.gameObject.activeSelf);
+            Assert.True(!rank.maxRankBadge.activeSelf && rank.btnBuyCard.gameObject.activeSelf);
         }
 
         [Fact]
