@@ -164,8 +164,7 @@ public class PlayerPrefController : Singleton<PlayerPrefController>
 				time = 1;
 			}
 			if(Constants.GetPushTime() == 0){
-				int timeSend = ParaSocial.timeNotification;
-				LocalNotification.SendNotification(1, timeSend, "You're full of energy let's come back", "The Galaxy War waiting for you!", new Color32(0xff, 0x44, 0x44, 255), true, true, true, "app_icon",  LocalNotification.NotificationExecuteMode.Inexact);
+				LocalNotification.SendNotification(1, ParaSocial.timeNotification, "You're full of energy let's come back", "The Galaxy War waiting for you!", new Color32(0xff, 0x44, 0x44, 255), true, true, true, "app_icon",  LocalNotification.NotificationExecuteMode.Inexact);
 				LocalNotification.SendNotification(2, time * 3600, "10 spacecraft cards is available for you to claim if you login RIGHT NOW!", "HAPPY HOUR", new Color32(0xff, 0x44, 0x44, 255), true, true, true, "app_icon",  LocalNotification.NotificationExecuteMode.Inexact);
 				LocalNotification.SendNotification(3, time * 36000, "15 spacecraft cards is available for you to claim if you login RIGHT NOW!", "HAPPY HOUR", new Color32(0xff, 0x44, 0x44, 255), true, true, true, "app_icon",  LocalNotification.NotificationExecuteMode.Inexact);
 				Constants.SetPushTime(1);

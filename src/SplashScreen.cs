@@ -93,8 +93,7 @@ public class SplashScreen : MonoBehaviour
 
     AdRequest createAdRequest()
     {
-        var request = new AdRequest.Builder().Build();
-        return request;
+        return new AdRequest.Builder().Build();
     }
 
     private void RequestInterstitial()
