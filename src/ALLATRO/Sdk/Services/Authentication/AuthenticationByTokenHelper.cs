@@ -76,12 +76,12 @@ namespace ALLATRO.Sdk.Services.Authentication
                     request.Send();
                 }
                 else if (onFail != null)
-                    onFail.Invoke(400, "Bad Request: Sdk manager is not initialized");
+                    onFail.Invoke(AuthenticationConstants.HTTP_BAD_REQUEST, "Bad Request: Sdk manager is not initialized");
             }
             catch (Exception e)
             {
                 if (onFail != null)
-                    onFail.Invoke(400, "Bad Request: " + e);
+                    onFail.Invoke(AuthenticationConstants.HTTP_BAD_REQUEST, "Bad Request: " + e);
             }
         }
 
@@ -91,7 +91,7 @@ namespace ALLATRO.Sdk.Services.Authentication
             if (response == null)
             {
                 if (onFail != null)
-                    onFail.Invoke(408, "Request Time-out: Network connection problems");
+                    onFail.Invoke(AuthenticationConstants.HTTP_TIMEOUT, "Request Time-out: Network connection problems");
             }
             else
             {

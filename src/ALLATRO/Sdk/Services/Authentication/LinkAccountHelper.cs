@@ -45,16 +45,16 @@ namespace ALLATRO.Sdk.Services.Authentication
                         request.Send();
                     }
                     else if (onFail != null)
-                        onFail.Invoke(400, "Bad Request: Sdk manager is not initialized");
+                        onFail.Invoke(AuthenticationConstants.HTTP_BAD_REQUEST, "Bad Request: Sdk manager is not initialized");
                 }
                 catch (Exception e)
                 {
                     if (onFail != null)
-                        onFail.Invoke(400, "Bad Request: " + e);
+                        onFail.Invoke(AuthenticationConstants.HTTP_BAD_REQUEST, "Bad Request: " + e);
                 }
             }
             else if (onFail != null)
-                onFail.Invoke(400, "You have to login before link account");
+                onFail.Invoke(AuthenticationConstants.HTTP_BAD_REQUEST, "You have to login before link account");
         }
 
         private void OnLinkAccount(HTTPRequest request, HTTPResponse response)
@@ -62,13 +62,13 @@ namespace ALLATRO.Sdk.Services.Authentication
             if (response == null)
             {
                 if (onFail != null)
-                    onFail.Invoke(408, "Request Time-out: Network connection problems");
+                    onFail.Invoke(AuthenticationConstants.HTTP_TIMEOUT, "Request Time-out: Network connection problems");
             }
             else if (response.IsSuccess)
             {
                 ServerResponse<object> serverResponse = JsonConvert.DeserializeObject<ServerResponse<object>>(response.DataAsText);
                 // Success here is tested as code 0 directly rather than through IsSuccess.
-                if (serverResponse.code == 0)
+                if (serverResponse.code == SdkReturnCode.SUCCESS)
                 {
                     if (onSuccess != null)
                         onSuccess.Invoke();

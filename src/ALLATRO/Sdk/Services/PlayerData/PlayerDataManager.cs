@@ -78,7 +78,7 @@ namespace ALLATRO.Sdk.Services.PlayerData
                 G2Logger.Log("Load player data failed: user isn't logged in");
                 // Code 1 means not logged in; the listener still gets the local snapshot so the
                 // game can keep running offline.
-                this.callbackController.OnLoad(1, this.localDataController.GetSnapshot());
+                this.callbackController.OnLoad(DataStatusCode.NOT_INITIALIZED, this.localDataController.GetSnapshot());
             }
         }
 
@@ -111,20 +111,20 @@ namespace ALLATRO.Sdk.Services.PlayerData
                     {
                         G2Logger.Log("Save player data failed: " + e);
                         // Code 400 covers both a null input and any exception thrown while saving.
-                        this.callbackController.OnSave(400);
+                        this.callbackController.OnSave(DataStatusCode.INVALID_PARAMS);
                     }
                 }
                 else
                 {
                     G2Logger.Log("Save player data failed: Input player data is null");
-                    this.callbackController.OnSave(400);
+                    this.callbackController.OnSave(DataStatusCode.INVALID_PARAMS);
                 }
             }
             else
             {
                 G2Logger.Log("Save player data failed: user isn't logged in");
                 // Code 1 matches the not-logged-in code used by LoadPlayerData.
-                this.callbackController.OnSave(1);
+                this.callbackController.OnSave(DataStatusCode.NOT_INITIALIZED);
             }
         }
 

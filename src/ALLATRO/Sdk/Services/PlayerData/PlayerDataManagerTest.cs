@@ -54,7 +54,7 @@ namespace ALLATRO.Sdk.Services.PlayerData
         {
             PlayerDataTest playerData = null;
             // On failure data may still carry a snapshot, so it is parsed whenever it is non-null.
-            if (statusCode == 0)
+            if (statusCode == SdkReturnCode.SUCCESS)
                 playerData = JsonConvert.DeserializeObject<PlayerDataTest>(data.ToString());
             else if (data != null)
                 playerData = JsonConvert.DeserializeObject<PlayerDataTest>(data.ToString());

@@ -38,7 +38,7 @@ namespace ALLATRO.Sdk.Services.PlayerData
             }
             else
             {
-                manager.OnLoadDataFromServer(false, 400);
+                manager.OnLoadDataFromServer(false, DataStatusCode.INVALID_PARAMS);
             }
         }
 
@@ -75,7 +75,7 @@ namespace ALLATRO.Sdk.Services.PlayerData
             else
             {
                 // A request that cannot be prepared is reported as 400 without sending.
-                manager.OnSaveDataToServer(false, 400);
+                manager.OnSaveDataToServer(false, DataStatusCode.INVALID_PARAMS);
             }
         }
 
@@ -85,7 +85,7 @@ namespace ALLATRO.Sdk.Services.PlayerData
             {
                 G2Logger.Log("Load data from server result: Network connection problems");
                 // A null response is treated as a network failure and reported as 408.
-                manager.OnLoadDataFromServer(false, 408);
+                manager.OnLoadDataFromServer(false, DataStatusCode.NETWORK_ERROR);
             }
             else
             {
@@ -114,7 +114,7 @@ namespace ALLATRO.Sdk.Services.PlayerData
             if (response == null)
             {
                 G2Logger.Log("Save data to server result: Network connection problems");
-                manager.OnSaveDataToServer(false, 408);
+                manager.OnSaveDataToServer(false, DataStatusCode.NETWORK_ERROR);
             }
             else
             {
