@@ -119,9 +119,9 @@ namespace ALLATRO.Sdk.Services.Authentication
             {
                 // This body is read as a bare LinkCodeResponse. The verify reply below is wrapped
                 // in a ServerResponse envelope.
-                LinkCodeResponse json = JsonConvert.DeserializeObject<LinkCodeResponse>(response.DataAsText);
+                LinkCodeResponse linkCodeResponse = JsonConvert.DeserializeObject<LinkCodeResponse>(response.DataAsText);
                 if (onGetCodeSuccess != null)
-                    onGetCodeSuccess(json.code);
+                    onGetCodeSuccess(linkCodeResponse.code);
             }
             else 
             {
@@ -142,15 +142,15 @@ namespace ALLATRO.Sdk.Services.Authentication
                 // Success is checked twice: the HTTP status, then the envelope's own IsSuccess.
                 // The data payload is turned back into JSON text and parsed again as
                 // TokenResponse.
-                ServerResponse<object> json = JsonConvert.DeserializeObject<ServerResponse<object>>(response.DataAsText);
+                ServerResponse<object> serverResponse = JsonConvert.DeserializeObject<ServerResponse<object>>(response.DataAsText);
 
-                if (json.IsSuccess())
+                if (serverResponse.IsSuccess())
                 {
                     // handle data
-                    TokenResponse _tRes = JsonConvert.DeserializeObject<TokenResponse>(json.data.ToString());
+                    TokenResponse tokenResponse = JsonConvert.DeserializeObject<TokenResponse>(serverResponse.data.ToString());
 
                     // set save info
-                    tokenController.SaveToCache(_tRes);
+                    tokenController.SaveToCache(tokenResponse);
                     // The cache is saved first, so the listener reads the new token and user id
                     // from the controller.
                     if (onAuthenticateCodeSuccess != null)
@@ -161,7 +161,7 @@ namespace ALLATRO.Sdk.Services.Authentication
                     // An envelope failure reports the server's own code in place of the HTTP
                     // status, with the data text as the message.
                     if (onAuthenticateCodeFail != null)
-                        onAuthenticateCodeFail(json.code, Convert.ToString(json.data));
+                        onAuthenticateCodeFail(serverResponse.code, Convert.ToString(serverResponse.data));
                 }
             }
             else
