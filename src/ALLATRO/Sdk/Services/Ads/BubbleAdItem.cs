@@ -28,15 +28,14 @@ namespace ALLATRO.Sdk.Services.Ads
 
 		private BubbleAdManager bubbleAdManager;
 
-		private string getId;
+		private string bundleId;
 
 		private Vector2 startPosition;
 
 		private bool start = true;
 		public void Init(BubbleAdData ad, BubbleAdManager bubbleAdManager,Vector2 startPosition)
 		{
-			// Holds the bundle id, which ClickAd and ShowAd both report.
-			this.getId = ad.BundleId;
+			this.bundleId = ad.BundleId;
 			this.bubbleAdManager = bubbleAdManager;
 			this.startPosition = startPosition;
 			bubbleAdManager.imageLoader.GetImage(ad.BundleId, ad.ImgUrl, AdEnums.ImageType.BUBBLE, this.icon);
@@ -51,7 +50,7 @@ namespace ALLATRO.Sdk.Services.Ads
 
 		public void ClickAd()
 		{
-			this.bubbleAdManager.ClickAd(this.getId);
+			this.bubbleAdManager.ClickAd(this.bundleId);
 		}
 
 		public void ResetAd()
@@ -60,7 +59,7 @@ namespace ALLATRO.Sdk.Services.Ads
 			this.skeletonGraphic.startingLoop = true;
 			this.skeletonGraphic.Initialize(true);
 			this.thisTransform.localPosition = this.startPosition;
-			this.icon.color = new Color(1, 1, 1, 1);
+			this.icon.color = Color.white;
 		}
 
 		public void Break()
@@ -92,7 +91,7 @@ namespace ALLATRO.Sdk.Services.Ads
 		public void OnBeginDrag(PointerEventData eventData)
 		{
 			// Starting a drag counts as an ad view.
-			bubbleAdManager.ShowAd(this.getId);
+			bubbleAdManager.ShowAd(this.bundleId);
 
 			// Lets pointer events reach objects under the dragged bubble.
 			canvasGroup.blocksRaycasts = false;

@@ -25,7 +25,7 @@ namespace ALLATRO.Sdk.Services.Ads {
 		public ImageLoader imageLoader;
 		public List<BubbleAdItem> listAdItem = new List<BubbleAdItem>();
 
-		private const string pathGetMoreGame = "ads/bubble";
+		private const string pathGetBubbleAd = "ads/bubble";
 		private BubbleAdResponse cacheBubbleAd;
 		private bool isAdLoading;
 
@@ -308,9 +308,8 @@ namespace ALLATRO.Sdk.Services.Ads {
 
 		private void GetAd() {
 			try {
-				string path = pathGetMoreGame;
 				var urlParams = new System.Text.StringBuilder();
-				urlParams.Append(path);
+				urlParams.Append(pathGetBubbleAd);
 				urlParams.Append("?os=" + AdHelper.GetOS());
 
 				isAdLoading = true;

@@ -22,8 +22,8 @@ namespace ALLATRO.Sdk.Services.Ads
         private bool isAdShowing;
         private int idAdShowing;
         private Dictionary<int, FullPopupData> dictPopupData = new Dictionary<int, FullPopupData>();
-        private List<string> listAdGameNameShowing = new List<string>();
-        private List<string> listGetIdShowed = new List<string>();
+        private List<string> listBundleIdShowing = new List<string>();
+        private List<string> listBundleIdShowed = new List<string>();
 
         public void Init(ImageLoader imageLoader, Sprite coinSprite)
         {
@@ -111,7 +111,7 @@ namespace ALLATRO.Sdk.Services.Ads
 
                 // Only bundles whose image has loaded are shown. The popup never waits for the
                 // others.
-                listAdGameNameShowing = new List<string>(dictPopupData[id].DictSprite.Keys);
+                listBundleIdShowing = new List<string>(dictPopupData[id].DictSprite.Keys);
 
                 idAdShowing = id;
                 isAdShowing = true;
@@ -141,9 +141,9 @@ namespace ALLATRO.Sdk.Services.Ads
         {
             // Each bundle is logged as an impression only once for the lifetime of this
             // controller, not once per showing.
-            if (!listGetIdShowed.Contains(bundleId))
+            if (!listBundleIdShowed.Contains(bundleId))
             {
-                listGetIdShowed.Add(bundleId);
+                listBundleIdShowed.Add(bundleId);
                 PopupData adData = dictPopupData[idAdShowing].GetPopupDataByBundleId(bundleId);
                 AdHelper.AddToListAdImpressions(adData.BundleId, adData.ImgUrl);
                 AdHelper.SendLogShowAd(adData.GetId, null);
@@ -153,7 +153,6 @@ namespace ALLATRO.Sdk.Services.Ads
 
         public void ClickAds(string bundleId)
         {
-            FullPopupData dataPopup = dictPopupData[idAdShowing];
             PopupData adData = dictPopupData[idAdShowing].GetPopupDataByBundleId(bundleId);
             if (!AdHelper.IsReceivedReward(adData.BundleId))
             {

@@ -30,7 +30,7 @@ namespace ALLATRO.Sdk.Services.Ads
             // 1080-wide screen with a 720 reference, ratio is about 0.667.
             float ratio = this.canvasScaler.referenceResolution.x / cellSizeX;
             this.popupController = popupController;
-            int jj = 0;
+            int slideIndex = 0;
             for (int i = 0; i < listAdData.Count; i++)
             {
                 if (dictSprite.ContainsKey(listAdData[i].BundleId))
@@ -39,10 +39,10 @@ namespace ALLATRO.Sdk.Services.Ads
                     clone.transform.SetParent(contentRectTransform, false);
                     clone.GetComponent<RectTransform>().sizeDelta = new Vector2(cellSizeX * ratio, cellSizeY * ratio);
                     clone.gameObject.name = listAdData[i].BundleId;
-                    // jj counts only the slides actually created, so the indexes passed to
+                    // slideIndex counts only the slides actually created, so the indexes passed to
                     // ChangeCurrentAdsCenter stay contiguous even when some bundles are skipped.
-                    dictIndexBundleId.Add(jj, clone.gameObject.name);
-                    jj++;
+                    dictIndexBundleId.Add(slideIndex, clone.gameObject.name);
+                    slideIndex++;
                     Button button = clone.GetComponent<Button>();
                     button.onClick.AddListener(() =>
                     {
@@ -83,7 +83,6 @@ namespace ALLATRO.Sdk.Services.Ads
             {
                 GameObject clone = Instantiate(dotPrefab);
                 clone.transform.SetParent(dotGroupTransform, false);
-                Image image = clone.GetComponent<Image>();
                 clone.GetComponent<RectTransform>().localPosition = new Vector3(startPoint + distanceBetweenTwoDot * i, 0, 0);
             }
         }

@@ -87,14 +87,12 @@ namespace ALLATRO.Sdk.Services.Ads
         /// Counts as cached only if the stored URL compares equal to the requested one and the PNG
         /// file still exists. An empty stored URL always means not cached.
         /// </summary>
-        private bool IsDownLoaded(string fullName, string url, AdEnums.ImageType imageType)
+        private bool IsDownLoaded(string fileName, string url, AdEnums.ImageType imageType)
         {
-            string prefUrl = string.Empty;
-
-            prefUrl = PlayerPrefs.GetString(fullName, string.Empty);
+            string prefUrl = PlayerPrefs.GetString(fileName, string.Empty);
             if (!string.IsNullOrEmpty(prefUrl) && prefUrl.CompareTo(url) == 0)
             {
-                string localFile = Path.Combine(Application.persistentDataPath, fullName + ".png");
+                string localFile = Path.Combine(Application.persistentDataPath, fileName + ".png");
 
                 if (File.Exists(localFile))
                     return true;
@@ -125,7 +123,7 @@ namespace ALLATRO.Sdk.Services.Ads
         /// A second call for a URL already downloading returns at once, so its Image never receives
         /// the sprite.
         /// </summary>
-        private void LoadImageFromUrl(string fullName, string url, Image image)
+        private void LoadImageFromUrl(string fileName, string url, Image image)
         {
             // contains
             if (listUrlDownloading.Contains(url))
@@ -150,7 +148,7 @@ namespace ALLATRO.Sdk.Services.Ads
 
                         // The sprite is assigned before caching, so a failed write still leaves
                         // the image shown.
-                        CacheImageToDevice(fullName, url, texture);
+                        CacheImageToDevice(fileName, url, texture);
                     }
                     catch (Exception e)
                     {
@@ -174,7 +172,7 @@ namespace ALLATRO.Sdk.Services.Ads
         /// Unlike the Image overload, this one does not skip duplicate URLs. Errors thrown before
         /// Send are logged and reach the failure listener too.
         /// </summary>
-        private void LoadImageFromUrl(string bundleId, string gameNameAndType, string url)
+        private void LoadImageFromUrl(string bundleId, string fileName, string url)
         {
             try
             {
@@ -193,7 +191,7 @@ namespace ALLATRO.Sdk.Services.Ads
                         // the catch below also fires the failure listener.
                         if (onImageLoaded != null)
                             onImageLoaded.Invoke(bundleId, image);
-                        CacheImageToDevice(gameNameAndType, url, texture);
+                        CacheImageToDevice(fileName, url, texture);
                     }
                     catch (Exception e)
                     {
@@ -220,20 +218,17 @@ namespace ALLATRO.Sdk.Services.Ads
 
             if (File.Exists(localFile))
             {
-                byte[] data;
-                data = File.ReadAllBytes(localFile);
-                Texture2D Tex2D;
+                byte[] data = File.ReadAllBytes(localFile);
                 // 2x2 is only a starting size. LoadImage resizes the texture to the decoded image.
-                Tex2D = new Texture2D(2, 2);
+                Texture2D texture = new Texture2D(2, 2);
 
-                Tex2D.LoadImage(data);
+                texture.LoadImage(data);
 
                 try
                 {
-                    Sprite sprite = Sprite.Create(
-                        Tex2D,
-                        new Rect(0, 0, Tex2D.width, Tex2D.height), Vector2.zero);
-                    return sprite;
+                    return Sprite.Create(
+                        texture,
+                        new Rect(0, 0, texture.width, texture.height), Vector2.zero);
                 }
                 catch (Exception e)
                 {

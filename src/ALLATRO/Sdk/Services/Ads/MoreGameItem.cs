@@ -23,9 +23,9 @@ namespace ALLATRO.Sdk.Services.Ads {
 		/// Stores the reward and bundle id so SetButton can pick its label later without the data
 		/// object.
 		/// </summary>
-		public void SetItem(MoreGameData ad, Sprite spriteCoin, MoreGameManager g2AdsManager) {
+		public void SetItem(MoreGameData ad, Sprite spriteCoin, MoreGameManager moreGameManager) {
 			adGetId = ad.GetId;
-			moreGameManager = g2AdsManager;
+			this.moreGameManager = moreGameManager;
 			this.spriteCoin = spriteCoin;
 			reward = ad.Reward;
 			bundleId = ad.BundleId;
@@ -33,9 +33,9 @@ namespace ALLATRO.Sdk.Services.Ads {
 			// The background is optional and is only requested when a URL is given; the icon is
 			// always requested.
 			if(!string.IsNullOrEmpty(ad.BackgroundUrl)) {
-				g2AdsManager.imageLoader.GetImage(ad.BundleId, ad.BackgroundUrl, AdEnums.ImageType.MORE_GAME_BACKGROUND, imageBackground);
+				moreGameManager.imageLoader.GetImage(ad.BundleId, ad.BackgroundUrl, AdEnums.ImageType.MORE_GAME_BACKGROUND, imageBackground);
 			}
-			g2AdsManager.imageLoader.GetImage(ad.BundleId, ad.IconUrl, AdEnums.ImageType.MORE_GAME_ICON, imageIcon);
+			moreGameManager.imageLoader.GetImage(ad.BundleId, ad.IconUrl, AdEnums.ImageType.MORE_GAME_ICON, imageIcon);
 			txtName.text = ad.Name;
 			txtDesc.text = ad.Description;
 		}

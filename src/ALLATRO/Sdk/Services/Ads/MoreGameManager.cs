@@ -42,10 +42,6 @@ namespace ALLATRO.Sdk.Services.Ads {
         /// </summary>
         private const string MOREGAME_CACHE_TIME = "ALLATRO.Sdk.Services.Ads.MoreGames_cache_time";
         private const string MOREGAME_CACHE = "ALLATRO.Sdk.Services.Ads.MoreGames_cache";
-        /// <summary>
-        /// This constant is never read. GetDataFromCache hard-codes 15 minutes, so change both
-        /// together.
-        /// </summary>
         private const int MOREGAME_CACHE_TIMEOUT = 15;
         private float scrollBarShowTimeMax = 0.3f;
         private float scrollBarShowTime = 0.3f;
@@ -86,7 +82,7 @@ namespace ALLATRO.Sdk.Services.Ads {
                     // eases toward the target and never lands exactly on it.
                     if (Math.Abs(moreGameTransform.localPosition.y - secondPoint.y) > 5) {
                         
-                        scrollBarHandleImage.color = Color.white * 0;
+                        scrollBarHandleImage.color = Color.clear;
                         var totalMiliseconds = (DateTime.Now - startTime).TotalMilliseconds;
                         // fracJourney is elapsed milliseconds divided by a distance in units, so
                         // the speed grows with time. For example, 100 ms over a 1000-unit journey
@@ -102,7 +98,7 @@ namespace ALLATRO.Sdk.Services.Ads {
             // until HidePanelAd switches it off 0.2 s later.
             if (panelAd.activeSelf && !isAnimationMoveUp) {
                 if (Math.Abs(moreGameTransform.localPosition.y - firstPoint.y) > 5) {
-                    scrollBarHandleImage.color = Color.white * 0;
+                    scrollBarHandleImage.color = Color.clear;
                     var totalMiliseconds = (DateTime.Now - startTime).TotalMilliseconds;
                     double fracJourney = totalMiliseconds / journeyLength;
 
@@ -358,7 +354,7 @@ namespace ALLATRO.Sdk.Services.Ads {
                 // counts as expired.
                 DateTime.TryParseExact(cachedTime, "o", CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out theTime);
                 // The cache is valid for 15 minutes after the stored UTC write time.
-                int diff = DateTime.Compare(theTime.AddMinutes(15), DateTime.UtcNow);
+                int diff = DateTime.Compare(theTime.AddMinutes(MOREGAME_CACHE_TIMEOUT), DateTime.UtcNow);
                 if (diff > 0) {
                     ServerResponse<MoreGameResponse> dataResponse = JsonConvert.DeserializeObject<ServerResponse<MoreGameResponse>>(json);
                     if (dataResponse != null && dataResponse.data != null && dataResponse.data.ListAdData != null && dataResponse.data.ListAdData.Count > 0) {
